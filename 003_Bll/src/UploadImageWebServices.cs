@@ -1,0 +1,10 @@
+using System;
+
+namespace Bll
+{
+    [Serializable]
+    public class UploadImageWebServices
+    {
+    }
+    
+}
