@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 
 namespace Bll
 {
@@ -17,7 +18,7 @@ namespace Bll
 
             get
             {
-                return "http://203.0.113.28/";   
+                return ConfigurationManager.AppSettings["uploadIamgeWebPath"] ?? "http://203.0.113.28/";   
                
             }
         }
@@ -73,7 +74,7 @@ namespace Bll
         {
             get
             {
-                return "http://203.0.113.28/ServiceInfo/ServiceUrl_SimsTalk_PC.xml";
+                return ConfigurationManager.AppSettings["serviceUrlGetPath"] ?? "http://203.0.113.28/ServiceInfo/ServiceUrl_SimsTalk_PC.xml";
             }
         }
 
@@ -122,7 +123,7 @@ namespace Bll
 
             get
             {
-                return "http://203.0.113.171/";
+                return ConfigurationManager.AppSettings["webPath"] ?? "http://203.0.113.171/";
             }
         }
 
@@ -133,7 +134,7 @@ namespace Bll
         {
             get
             {
-                return "203.0.113.171";
+                return ConfigurationManager.AppSettings["ftpPath"] ?? "203.0.113.171";
             }
         }
 
