@@ -64,7 +64,7 @@ namespace PCMainForms
         private static extern int SetCameraID(int value);
 
         [DllImport("VedioCapture.dll")]
-        private static extern int SaveBmp(IntPtr hWndC, string cFileName);
+        private static extern IntPtr SaveBmp(IntPtr hWndC, string cFileName);
 
         #endregion 实例化调色板
 

@@ -144,8 +144,10 @@ namespace PCMainForms
                 Program.indexFormInfo.promptCount = 1;
                 Program.indexFormInfo.SettingForm(7, true);
                 Register.LogoutTime = DateTime.Now.ToString();
-                // Logout resets both prompt flags to "true" and clears the saved head and last
-                // message. Exit instead keeps the current isShowMSN/isShowQQ values.
+                // Logout resets both prompt flags to "true", clears the saved head and last
+                // message, and marks no saved login ("-1") so the next start shows LoginForm.
+                // Exit instead keeps the current isShowMSN/isShowQQ values.
+                Register.CurrentUserID = "-1";
                 Register.IsSendPromptMsn = "true";
                 Register.IsSendPromptQQ = "true";
                 Register.SelectedHead = "";

@@ -212,7 +212,7 @@ namespace PCMainForms
                 // with a separator.
                 string newPath = Application.StartupPath + path;
                 fil = new System.IO.FileStream(newPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-                byte[] data = Bll.Common.DecryptFile(fil, "IMAGE_DECRYPTION_KEY");
+                byte[] data = Bll.Common.DecryptFile(fil, "YOUR_RESOURCE_KEY");
                     if (data != null)
                     {
                         mems = new System.IO.MemoryStream(data);
