@@ -21,7 +21,7 @@ namespace Tests
     /// </summary>
     public class StubServerFixture : IDisposable
     {
-        private readonly Process server;
+        private Process server;
         private readonly string data = Path.Combine(Path.GetTempPath(), "stubserver-" + Guid.NewGuid().ToString("N"));
         public readonly string WebPath;
 
@@ -34,6 +34,22 @@ namespace Tests
             WebPath = SystemAttribute.webPath;
             if (!WebPath.StartsWith("http://127.0.0.1:"))
                 throw new Exception("tests/App.config's settings are not in effect (System.Web's configuration took over before this fixture)");
+            try
+            {
+                Start();
+                Common.GetServiceUrl();
+                if (!WebServiceUrl.UserinfoWebServiceUrl.StartsWith(WebPath))
+                    throw new Exception("service list not taken from the stand-in");
+            }
+            catch (Exception)
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        public void Start()
+        {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StubServer.exe");
             string ports = new Uri(WebPath).Port + " " + SystemAttribute.ftpPath.Split(':')[1];
             server = new Process { StartInfo = new ProcessStartInfo("mono", $"\"{exe}\" {ports} \"{data}\"")
@@ -48,33 +64,34 @@ namespace Tests
             server.Start();
             server.BeginOutputReadLine();
             server.BeginErrorReadLine();
-            try
-            {
-                if (!ready.WaitOne(30000) || server.HasExited)
-                    throw new Exception("stand-in server did not start: " + output);
-                Common.GetServiceUrl();
-                if (!WebServiceUrl.UserinfoWebServiceUrl.StartsWith(WebPath))
-                    throw new Exception("service list not taken from the stand-in");
-            }
-            catch (Exception)
-            {
-                Dispose();
-                throw;
-            }
+            if (!ready.WaitOne(30000) || server.HasExited)
+                throw new Exception("stand-in server did not start: " + output);
         }
 
-        public void Dispose()
+        public void Stop()
         {
             if (!server.HasExited)
                 server.Kill();
             server.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            if (server != null)
+                Stop();
             if (Directory.Exists(data))
                 Directory.Delete(data, true);
         }
     }
 
+    [CollectionDefinition("Server")]
+    public class ServerCollection : ICollectionFixture<StubServerFixture>
+    {
+    }
+
     /// <summary>The program's web service jobs, through its own wrappers, against the stand-in server.</summary>
-    public class ServerTests : IClassFixture<StubServerFixture>
+    [Collection("Server")]
+    public class ServerTests
     {
         private readonly StubServerFixture server;
         private readonly string user = "SimsTalk_PC_" + Guid.NewGuid().ToString("N");

@@ -1806,13 +1806,13 @@ namespace PCMainForms
         /// </summary>
         private void SysMenu()
         {
+            if (sysMenuForm == null || sysMenuForm.IsDisposed)
+                sysMenuForm = new SysMenuForm();
             if (imageType == 10 || imageType == 12 || imageType == 13)//框弹出
                 sysMenuForm.isExit = true;
             else
                 sysMenuForm.isExit = false;
             sysMenuForm.SettingText();
-            if (sysMenuForm == null || sysMenuForm.IsDisposed)
-                sysMenuForm = new SysMenuForm();
             sysMenuForm.TopMost = true;
             if (!sysMenuForm.Visible)
                 sysMenuForm.Show();

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using PCMainForms;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the program as a user does (Program.Main on a UI thread of its own) and drives its
+    /// windows: reads their fields, calls their handlers on the UI thread, answers message boxes.
+    /// </summary>
+    public sealed class ProgramDriver : IDisposable
+    {
+        public static readonly Type Program = typeof(IndexForm).Assembly.GetType("PCMainForms.Program");
+        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        private readonly Thread thread;
+        private readonly Queue<string> messages = new Queue<string>();
+
+        [DllImport("__Internal")]
+        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+        /// <summary>
+        /// The program finds its files beside Application.StartupPath, which Mono takes from the
+        /// process's command line: make it the command line of `mono PCMainForms.exe` in this folder.
+        /// </summary>
+        static ProgramDriver()
+        {
+            mono_runtime_set_main_args(1, new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PCMainForms.exe") });
+        }
+
+        /// <summary>The saved login in the registry: null for none, else the user id.</summary>
+        public static void SavedUser(string id)
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\XRS", false);
+            if (id != null)
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\XRS"))
+                {
+                    key.SetValue("currentUserID", id);
+                    key.SetValue("IsOpenTutorial", "false");
+                }
+        }
+
+        public static string Saved(string name)
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\XRS"))
+                return key == null ? null : (string)key.GetValue(name);
+        }
+
+        public ProgramDriver()
+        {
+            foreach (string form in new[] { "indexFormInfo", "loginFormInfo", "TutorialIndexFormInfo", "DicChildForm" })
+                Program.GetProperty(form, All).SetValue(null, null);
+            thread = new Thread(() => Program.GetMethod("Main", All).Invoke(null, null)) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            WaitFor(() => AnyForm());
+            Ui(() =>
+            {
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 50 };
+                answer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Forms().Where(f => f.GetType().Name == "MessageBoxForm"))
+                    {
+                        lock (messages) messages.Enqueue((string)Get(box, "msgbox_text"));
+                        box.Close();
+                    }
+                };
+                answer.Start();
+            });
+        }
+
+        public IndexForm Index { get { return (IndexForm)Program.GetProperty("indexFormInfo").GetValue(null); } }
+
+        public bool Running { get { return thread.IsAlive; } }
+
+        /// <summary>The next message box the program showed (it is answered with its default button).</summary>
+        public string Message()
+        {
+            WaitFor(() => { lock (messages) return messages.Count > 0; });
+            lock (messages) return messages.Dequeue();
+        }
+
+        public static List<Form> Forms()
+        {
+            while (true)
+                try { return Application.OpenForms.Cast<Form>().ToList(); }
+                catch (InvalidOperationException) { }
+        }
+
+        private static Form AnyForm()
+        {
+            return Forms().FirstOrDefault(f => !f.IsDisposed && f.IsHandleCreated);
+        }
+
+        public void Ui(Action action)
+        {
+            AnyForm().Invoke(action);
+        }
+
+        public T Ui<T>(Func<T> func)
+        {
+            return (T)AnyForm().Invoke(func);
+        }
+
+        /// <summary>Calls a handler or method of a window on the UI thread.</summary>
+        public object Call(object target, string method, params object[] args)
+        {
+            return Ui(() => target.GetType().GetMethods(All).First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args));
+        }
+
+        public static MouseEventArgs Left { get { return new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0); } }
+
+        public static object Get(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, All);
+                if (f != null)
+                    return f.GetValue(target);
+            }
+            return target.GetType().GetProperty(field, All).GetValue(target);
+        }
+
+        public static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, All).SetValue(target, value);
+        }
+
+        public static T WaitFor<T>(Func<T> condition, int seconds = 30)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (true)
+            {
+                T value = condition();
+                if (!Equals(value, default(T)))
+                    return value;
+                Assert.True(DateTime.Now < end, "timed out waiting");
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>Waits until the main window is idle in one of the given states.</summary>
+        public void Idle(params int[] states)
+        {
+            WaitFor(() => Index != null && states.Contains((int)Get(Index, "imageType")) && (int)Get(Index, "frame") >= (int)Get(Index, "frameCount"));
+        }
+
+        public void Dispose()
+        {
+            if (thread.IsAlive)
+                Ui(() => Application.Exit());
+            Assert.True(thread.Join(30000), "the program did not end");
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+    }
+}
