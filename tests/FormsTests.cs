@@ -153,11 +153,14 @@ namespace Tests
                 app.Call(menu, "lblHelp_MouseClick", menu, Left);
                 Assert.True(WaitFor(() => Forms().OfType<HelpForm>().Any(f => f.Visible)));
 
+                app.Call(index, "picXiaoRenTouClick", Left);
+                WaitFor(() => AvatarPagerManager.HeadList);
                 app.Call(index, "SysMenu");
                 app.Call(menu, "lblClose_MouseClick", menu, Left);
                 WaitFor(() => Forms().OfType<LoginForm>().Any(f => f.Visible));
                 Assert.False(index.Visible);
                 Assert.Equal("-1", Saved("currentUserID"));
+                Assert.Null(AvatarPagerManager.HeadList);
             }
         }
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
+using Timer = System.Threading.Timer;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using PCMainForms;
@@ -55,8 +56,11 @@ namespace Tests
 
         public ProgramDriver()
         {
+            // a new process: none of the last run's windows or avatar pages
             foreach (string form in new[] { "indexFormInfo", "loginFormInfo", "TutorialIndexFormInfo", "DicChildForm" })
                 Program.GetProperty(form, All).SetValue(null, null);
+            Bll.AvatarPagerManager.HeadList = Bll.AvatarPagerManager.HeadImgList = null;
+            Bll.AvatarPagerManager.PageIdx = Bll.AvatarPagerManager.PageCount = Bll.AvatarPagerManager.PageSumCount = 0;
             thread = new Thread(() => Program.GetMethod("Main", All).Invoke(null, null)) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -154,9 +158,13 @@ namespace Tests
 
         public void Dispose()
         {
+            IndexForm index = Index;
             if (thread.IsAlive)
                 Ui(() => Application.Exit());
             Assert.True(thread.Join(30000), "the program did not end");
+            // the end of a process would stop the main window's network check too
+            if (index != null && Get(index, "checkNetworkTimer") != null)
+                ((Timer)Get(index, "checkNetworkTimer")).Dispose();
             GC.Collect();
             GC.WaitForPendingFinalizers();
         }

@@ -32,6 +32,8 @@ namespace Tests
             Type encoder = Type.GetType("System.Web.Util.HttpEncoder, System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true);
             encoder.GetProperty("Current").SetValue(null, Activator.CreateInstance(encoder));
             WebPath = SystemAttribute.webPath;
+            // as Program.Main sets it, before anything reads SystemSetting (whose strip paths are built from it)
+            SystemAttribute.imageFolder = "SimsTalkResource";
             if (!WebPath.StartsWith("http://127.0.0.1:"))
                 throw new Exception("tests/App.config's settings are not in effect (System.Web's configuration took over before this fixture)");
             try
@@ -169,8 +171,11 @@ namespace Tests
         public void UploadedPhotoBecomesTheNewHead()
         {
             byte[] sent;
-            string id = Upload(Color.Orange, out sent);
+            string id = Upload(user, Photo(Color.Orange), out sent);
             XmlDocument made = new WebAdapterService().FileExistsInterface(" <request><userId>" + user + "</userId><id>" + id + "</id></request>");
+            Assert.Equal("wait!", Text(made, "root/imagePath"));
+            Thread.Sleep(3000);
+            made = new WebAdapterService().FileExistsInterface(" <request><userId>" + user + "</userId><id>" + id + "</id></request>");
             Assert.Equal("1000", Text(made, "root/code"));
             Assert.Equal(sent, new WebClient().DownloadData(Text(made, "root/imagePath")));
             Assert.Equal(id, Page(0)[0].Attributes["value"].Value);
@@ -231,14 +236,23 @@ namespace Tests
         private string Upload(Color color)
         {
             byte[] sent;
-            return Upload(color, out sent);
+            return Upload(user, Photo(color), out sent);
+        }
+
+        /// <summary>A photo with something in it: a light face on a coloured ground.</summary>
+        internal static Bitmap Photo(Color color)
+        {
+            Bitmap photo = Solid(color, 120, 100);
+            using (Graphics g = Graphics.FromImage(photo))
+                g.FillEllipse(Brushes.White, 30, 20, 60, 60);
+            return photo;
         }
 
         /// <summary>Uploads a photo as AdjustmentPictureForm.CreateAvatar does; gives the new head id.</summary>
-        private string Upload(Color color, out byte[] sent)
+        internal static string Upload(string user, Bitmap photo, out byte[] sent)
         {
             MemoryStream ms = new MemoryStream();
-            using (Bitmap photo = Solid(color, 120, 100))
+            using (photo)
                 photo.Save(ms, ImageFormat.Jpeg);
             sent = ms.GetBuffer();
             string base64 = Convert.ToBase64String(sent);
@@ -249,7 +263,7 @@ namespace Tests
             return id;
         }
 
-        private static Bitmap Solid(Color color, int width, int height)
+        internal static Bitmap Solid(Color color, int width, int height)
         {
             Bitmap bmp = new Bitmap(width, height);
             using (Graphics g = Graphics.FromImage(bmp))

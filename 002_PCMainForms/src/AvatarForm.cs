@@ -643,8 +643,10 @@ namespace PCMainForms
             }
             if (this.selectPictureForm != null && !this.selectPictureForm.IsDisposed)
             {
-                this.selectPictureForm.CloseForm();
+                // Cleared before the call: SelectPictureForm.CloseForm closes this form in turn.
+                SelectPictureForm spf = this.selectPictureForm;
                 this.selectPictureForm = null;
+                spf.CloseForm();
             }
             if (AvatarPagerManager.HeadImgList != null)
             {
@@ -810,7 +812,10 @@ namespace PCMainForms
                 {
                     string key = keysArry[i];
                     if (AvatarPagerManager.HeadImgList == null || !AvatarPagerManager.HeadImgList.ContainsKey(key))
+                    {
+                        i++;
                         continue;
+                    }
                     PictureBox pic = this.pnlList.Controls["pic_" + j] as PictureBox;
                     pic.Image = null;
                     string imgUrl = AvatarPagerManager.HeadImgList[key];
@@ -859,8 +864,7 @@ namespace PCMainForms
                     count = xmlNodeList.Count;
                     for (; i < count; i++)
                     {
-                        int index = (AvatarPagerManager.PageIdx == 0 && xmlNodeList.Count == 7) ? i - 1 : i;
-                        XmlNode node = xmlNodeList[index];
+                        XmlNode node = xmlNodeList[i];
                         if (node == null)
                             continue;
                         string buttonImagePath = node.SelectSingleNode("buttonImagePath") == null ? "" : node.SelectSingleNode("buttonImagePath").InnerText;
@@ -879,7 +883,7 @@ namespace PCMainForms
             }
             // Pads the rest of the eight slots with filler, e.g. count 5 fills boxes 5, 6 and 7.
             // The offline and empty-reply returns above skip this padding.
-            if (count < 8 && (AvatarPagerManager.PageIdx != 0 || count != 7))
+            if (count < 8)
             {
                 for (int j = 0; j < 8 - count; j++)
                     DisplayAvatar("null", "nullImg", count + j);

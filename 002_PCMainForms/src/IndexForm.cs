@@ -2950,9 +2950,10 @@ namespace PCMainForms
                 checkNetworkTimer.Dispose();
                 checkNetworkTimer = null;
             }
+            if (avatarForm != null)
+                avatarForm.CloseForm();
             if (avaterMessForm != null)
             {
-                avatarForm.CloseForm();
                 avaterMessForm.Close();
                 avaterMessForm.Dispose();
                 avaterMessForm = null;
@@ -3071,12 +3072,12 @@ namespace PCMainForms
             }
             else
             {//没有超时
-                if (Program.combPath != "" && Program.combPath != "wait!" && Program.DicChildForm != null && Program.DicChildForm.Count > 0 && Program.DicChildForm.ContainsKey("SelectPictureForm"))
+                if (Program.combPath != "" && Program.combPath != "wait!" && Program.DicChildForm != null && Program.DicChildForm.Count > 0 && Program.DicChildForm.ContainsKey("AdjustmentPictureForm"))
                 {//如果窗口2存在
                     AdjustmentPictureForm selectForm = Program.DicChildForm["AdjustmentPictureForm"] as AdjustmentPictureForm;
                     if (selectForm != null)
                     {
-                        if (Program.combPath == "did no pass!" || Program.combPath == "0000" || Program.combPath == "Error!"||Program.combPath =="4001")
+                        if (Program.combPath == "did no pass!" || Program.combPath == "0000" || Program.combPath == "Error!"||Program.combPath =="4001" || Program.combPath == "404")
                         {
                             timerSpeed.Stop();
                             frame = 0;

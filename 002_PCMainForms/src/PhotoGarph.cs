@@ -421,6 +421,10 @@ namespace PCMainForms
                     picOK.Enabled = true;
                     picOK.Image.Dispose();
                     picOK.Image = global::PCMainForms.Properties.Resources.确定;
+                    // Detached first, so each photo leaves one handler of each.
+                    picOK.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.picOK_MouseMove);
+                    picOK.MouseLeave -= new System.EventHandler(this.picOK_MouseLeave);
+                    picOK.Click -= new System.EventHandler(this.picOK_Click);
                     picOK.MouseMove += new System.Windows.Forms.MouseEventHandler(this.picOK_MouseMove);
                     picOK.MouseLeave += new System.EventHandler(this.picOK_MouseLeave);
                     picOK.Click += new System.EventHandler(this.picOK_Click);
@@ -435,8 +439,6 @@ namespace PCMainForms
                 if (picGarph.Image != null) picGarph.Image.Dispose();
                 picClose.Enabled = true;
                 picGarph.Image = global::PCMainForms.Properties.Resources.拍照;
-                picGarph.MouseMove += new System.Windows.Forms.MouseEventHandler(this.picGarph_MouseMove);
-                picGarph.MouseLeave += new System.EventHandler(this.picGarph_MouseLeave);
             }
         }
         #endregion 倒数计时器事件

@@ -587,10 +587,12 @@ namespace PCMainForms
             // Child steps are closed before this form's own images and controls are released.
             if (avatarForm != null && !avatarForm.IsDisposed)
             {
-                avatarForm.CloseForm();
-                avatarForm.Close();
-                avatarForm.Dispose();
+                // Cleared before the call: AvatarForm.CloseForm closes this form in turn.
+                AvatarForm af = avatarForm;
                 avatarForm = null;
+                af.CloseForm();
+                af.Close();
+                af.Dispose();
             }
             if (tempBitmap != null)
             {

@@ -25,6 +25,26 @@ namespace StubServer
             }
         }
 
+        /// <summary>The review of an uploaded photo: "4001" too dark (mean brightness under 40), "4025" one flat colour, else "1000".</summary>
+        public static string Review(string file)
+        {
+            lock (sync)
+            using (Bitmap photo = new Bitmap(file))
+            {
+                double sum = 0, min = 255, max = 0;
+                int n = 0;
+                for (int x = 0; x < photo.Width; x += 4)
+                    for (int y = 0; y < photo.Height; y += 4, n++)
+                    {
+                        double brightness = photo.GetPixel(x, y).GetBrightness() * 255;
+                        sum += brightness;
+                        min = Math.Min(min, brightness);
+                        max = Math.Max(max, brightness);
+                    }
+                return sum / n < 40 ? "4001" : max - min < 8 ? "4025" : "1000";
+            }
+        }
+
         /// <summary>The 50_50 and 36_36 thumbnails beside a head file ("x.png" gives "x_50_50.png").</summary>
         public static void Thumbnails(string file)
         {

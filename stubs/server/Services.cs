@@ -153,12 +153,19 @@ namespace StubServer
             return id;
         }
 
+        /// <summary>
+        /// The head made from an uploaded photo: "wait!" while it is being made (3 s), then the
+        /// review of the photo: 4001 too dark, 4025 nothing in it (one flat colour), else 1000.
+        /// </summary>
         private string HeadExists(XElement req)
         {
-            var rows = db.Rows("SELECT Id, Ext FROM head WHERE Id = @id AND UserId = @u AND IsDel = 0", "@id", Val(req, "id"), "@u", Val(req, "userId"));
+            var rows = db.Rows("SELECT Id, Ext, InsertTime FROM head WHERE Id = @id AND UserId = @u AND IsDel = 0", "@id", Val(req, "id"), "@u", Val(req, "userId"));
             if (rows.Count == 0)
                 return Reply("root", new XElement("code", "0000"), new XElement("imagePath", "0000"), new XElement("message", "没有这个头像"));
-            return Reply("root", new XElement("code", "1000"), new XElement("imagePath", HeadUrl(rows[0], "")));
+            if (DateTime.Now - DateTime.Parse(Convert.ToString(rows[0]["InsertTime"])) < TimeSpan.FromSeconds(3))
+                return Reply("root", new XElement("code", "1000"), new XElement("imagePath", "wait!"));
+            string code = Pictures.Review(Path.Combine(www, "head", rows[0]["Id"] + "." + rows[0]["Ext"]));
+            return Reply("root", new XElement("code", code), new XElement("imagePath", HeadUrl(rows[0], "")));
         }
 
         /// <summary>Keeps what was sent (posts to the official site, statistics).</summary>
