@@ -1,8 +1,12 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
 using System.Linq;
 using System.Windows.Forms;
 using Bll;
+using Microsoft.Win32;
 using PCMainForms;
 using Xunit;
 using static Tests.ProgramDriver;
@@ -116,6 +120,132 @@ namespace Tests
                 WaitFor(() => !((System.Threading.Thread)Get(avatars, "t")).IsAlive && Ids(avatars)[0] == uploaded[1]);
                 Assert.DoesNotContain(uploaded[0], Ids(avatars));
                 Assert.Equal("", Register.SelectedHead);
+            }
+        }
+
+        [Fact]
+        public void ACameraPhotoIsAdjustedUploadedAndBecomesTheChosenAvatar()
+        {
+            string picture = Path.Combine(Path.GetTempPath(), "camera.png");
+            using (Bitmap photo = ServerTests.Photo(Color.SteelBlue))
+                photo.Save(picture, ImageFormat.Png);
+            Environment.SetEnvironmentVariable("CAMERA_PICTURE", picture);
+            using (RegistryKey flashPlayer = Registry.LocalMachine.CreateSubKey(@"Software\Macromedia\FlashPlayer\SafeVersions"))
+                flashPlayer.SetValue("10.0", "");
+            string[] uploaded;
+            using (ProgramDriver app = MainWindowOf(0, out uploaded))
+            {
+                AvatarForm avatars = OpenAvatars(app);
+                app.Call(avatars, "picCreateAvatar_Click", null, Left);
+                SelectPictureForm select = WaitFor(() => Forms().OfType<SelectPictureForm>().FirstOrDefault(f => f.Visible));
+                app.Call(select, "btnShootPicture_Click", null, EventArgs.Empty);
+                PhotoGarph camera = WaitFor(() => Forms().OfType<PhotoGarph>().FirstOrDefault(f => f.Visible));
+                PictureBox shoot = (PictureBox)Get(camera, "picGarph"), ok = (PictureBox)Get(camera, "picOK");
+                WaitFor(() => shoot.Enabled);
+                app.Call(camera, "picGarph_Click", shoot, Left);
+                WaitFor(() => ok.Enabled);
+                app.Call(camera, "picGarph_Click", shoot, Left);
+                Assert.False(ok.Enabled);
+                app.Call(camera, "picGarph_Click", shoot, Left);
+                WaitFor(() => ok.Enabled);
+                Delegate click = ((System.ComponentModel.EventHandlerList)Get(ok, "Events"))[typeof(Control).GetField("ClickEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)];
+                Assert.Single(click.GetInvocationList());
+                app.Call(ok, "OnClick", EventArgs.Empty);
+                WaitFor(() => select.Visible);
+                Assert.Equal(new Size(120, 100), ((PictureBox)Get(select, "pbShowPicture")).Image.Size);
+
+                app.Call(select, "picOK_Click", null, EventArgs.Empty);
+                AdjustmentPictureForm adjust = WaitFor(() => Forms().OfType<AdjustmentPictureForm>().FirstOrDefault(f => f.Visible));
+                PictureBox photoBox = (PictureBox)Get(adjust, "pbHeadPicture");
+                Size fitted = photoBox.Size;
+                app.Call(adjust, "Amplification");
+                Assert.True(photoBox.Width > fitted.Width);
+                app.Call(adjust, "TurnLeft");
+                app.Call(adjust, "btnConfirm_Click", null, EventArgs.Empty);
+                app.Call(adjust, "btnMale_Click", null, EventArgs.Empty);
+                app.Call(adjust, "btnConfirm2_Click", null, EventArgs.Empty);
+                WaitFor(() => (int)Get(app.Index, "imageType") == 6);
+
+                FlashForm flash = WaitFor(() => Forms().OfType<FlashForm>().FirstOrDefault(f => f.Visible), 60);
+                WaitFor(() => app.Ui(() => ((PictureBox)Get(flash, "picHead")).Image));
+                app.Call(flash, "picOK_Click", null, EventArgs.Empty);
+                Assert.StartsWith(SystemAttribute.webPath + "head/", flash.combPath);
+                Assert.Equal(flash.combPath, Register.SelectedHead);
+                Assert.Equal("male", Register.SelectedHeadGender);
+                app.Idle(4);
+                avatars = OpenAvatars(app);
+                Assert.Equal(Register.SelectedHead, AvatarPagerManager.HeadList[(string)Slot(avatars, 0).Tag]);
+            }
+        }
+
+        [Fact]
+        public void PhotoSourcesRefuseWhatTheyCannotUse()
+        {
+            Environment.SetEnvironmentVariable("CAMERA_PICTURE", null);
+            using (RegistryKey flashPlayer = Registry.LocalMachine.CreateSubKey(@"Software\Macromedia\FlashPlayer\SafeVersions"))
+                flashPlayer.DeleteValue("10.0", false);
+            string bad = Path.Combine(Path.GetTempPath(), "not-a-photo.jpg"), good = Path.Combine(Path.GetTempPath(), "photo.png");
+            File.WriteAllText(bad, "not a picture");
+            using (Bitmap photo = ServerTests.Photo(Color.Tan))
+                photo.Save(good, ImageFormat.Png);
+            string[] uploaded;
+            using (ProgramDriver app = MainWindowOf(0, out uploaded))
+            {
+                AvatarForm avatars = OpenAvatars(app);
+                app.Call(avatars, "picCreateAvatar_Click", null, Left);
+                Assert.Equal("您需要FlashPlayer来运行,是否下载?", app.Message());
+                Assert.DoesNotContain(Forms(), f => f is SelectPictureForm);
+                using (RegistryKey flashPlayer = Registry.LocalMachine.CreateSubKey(@"Software\Macromedia\FlashPlayer\SafeVersions"))
+                    flashPlayer.SetValue("10.0", "");
+                app.Call(avatars, "picCreateAvatar_Click", null, Left);
+                SelectPictureForm select = WaitFor(() => Forms().OfType<SelectPictureForm>().FirstOrDefault(f => f.Visible));
+
+                app.Call(select, "btnShootPicture_Click", null, EventArgs.Empty);
+                Assert.StartsWith("没有检测到摄像头", app.Message());
+                app.FileToOpen = bad;
+                app.Call(select, "btnLocalPicture_Click", null, EventArgs.Empty);
+                Assert.Equal("照片不符合要求,请重新选择!", app.Message());
+                app.FileToOpen = good;
+                app.Call(select, "btnLocalPicture_Click", null, EventArgs.Empty);
+                Assert.Equal(new Size(120, 100), ((PictureBox)Get(select, "pbShowPicture")).Image.Size);
+            }
+        }
+
+        [Fact]
+        public void UploadedPhotosAreReviewedBeforeTheHeadIsMade()
+        {
+            string[] uploaded;
+            using (ProgramDriver app = MainWindowOf(0, out uploaded))
+            {
+                string user = CombinationParameter.UserId;
+                PropertyInfo combPath = Program.GetProperty("combPath", BindingFlags.Static | BindingFlags.NonPublic);
+                // the upload thread's half of AdjustmentPictureForm, run on this thread as on its own
+                object adjust = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AdjustmentPictureForm));
+                Set(adjust, "webAdapterService", new WebAdapterService());
+                SysPrompt prompt = app.Ui(() => new SysPrompt());
+                Program.GetField("sp").SetValue(null, prompt);
+                Func<string, string> made = id =>
+                {
+                    combPath.SetValue(null, "");
+                    Program.GetProperty("StartCombinationTime").SetValue(null, DateTime.Now);
+                    adjust.GetType().GetMethod("GetCombPath", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(adjust, new object[] { id });
+                    return (string)combPath.GetValue(null);
+                };
+                Func<Color, Color, string> upload = (ground, face) =>
+                {
+                    byte[] sent;
+                    Bitmap photo = ServerTests.Solid(ground, 120, 100);
+                    using (Graphics g = Graphics.FromImage(photo))
+                        g.FillEllipse(new SolidBrush(face), 30, 20, 60, 60);
+                    return ServerTests.Upload(user, photo, out sent);
+                };
+
+                string head = upload(Color.SteelBlue, Color.White);
+                Assert.Equal(SystemAttribute.webPath + "head/" + head + ".jpg", made(head));
+                Assert.Equal("4001", made(upload(Color.FromArgb(10, 10, 10), Color.FromArgb(40, 40, 40))));
+                Assert.Equal("0000", made(upload(Color.Gray, Color.Gray)));
+                Assert.Equal("照片没有通过审核", app.Ui(() => prompt.Text));
+                Assert.Equal("0000", made("u0"));
             }
         }
     }

@@ -75,10 +75,19 @@ namespace Tests
                         lock (messages) messages.Enqueue((string)Get(box, "msgbox_text"));
                         box.Close();
                     }
+                    foreach (Form dialog in Forms().Where(f => f.GetType().Name == "DialogForm" && f.Text == "Open" && FileToOpen != null))
+                    {
+                        dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = FileToOpen;
+                        dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                        FileToOpen = null;
+                    }
                 };
                 answer.Start();
             });
         }
+
+        /// <summary>The file to choose in the next file dialog the program opens.</summary>
+        public string FileToOpen;
 
         public IndexForm Index { get { return (IndexForm)Program.GetProperty("indexFormInfo").GetValue(null); } }
 
@@ -159,8 +168,10 @@ namespace Tests
         public void Dispose()
         {
             IndexForm index = Index;
+            // the child windows first, as the main window's closing does: Mono's Application.Exit
+            // holds its forms lock while they close, and their GC.WaitForPendingFinalizers then waits for ever
             if (thread.IsAlive)
-                Ui(() => Application.Exit());
+                Ui(() => { Program.GetMethod("DicChildFormClear", All).Invoke(null, null); Application.Exit(); });
             Assert.True(thread.Join(30000), "the program did not end");
             // the end of a process would stop the main window's network check too
             if (index != null && Get(index, "checkNetworkTimer") != null)

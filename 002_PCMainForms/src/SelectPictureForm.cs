@@ -96,11 +96,22 @@ namespace PCMainForms
                 ofdlg.Filter = "图片文件|*.jpg;*.png;*.jpeg;*.gif;*.bmp;*.tif";
                 if (ofdlg.ShowDialog() == DialogResult.OK)
                 {
+                    // Image.FromFile keeps the file locked until the image is disposed. The file
+                    // name is kept in path for the adjustment step. A file that is no picture is
+                    // refused and the shown picture kept.
+                    Image picture;
+                    try
+                    {
+                        picture = Image.FromFile(ofdlg.FileName);
+                    }
+                    catch (Exception)
+                    {
+                        MessageBox.Show("照片不符合要求,请重新选择!");
+                        return;
+                    }
                     if (showPicture != null)
                         showPicture.Dispose();
-                    // Image.FromFile keeps the file locked until the image is disposed. The file
-                    // name is kept in path for the adjustment step.
-                    showPicture = Image.FromFile(ofdlg.FileName);
+                    showPicture = picture;
                     if (pbShowPicture.Image != null)
                         pbShowPicture.Image.Dispose();
                     pbShowPicture.Image = showPicture;
