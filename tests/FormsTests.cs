@@ -29,13 +29,6 @@ namespace Tests
             return app;
         }
 
-        private static void Say(ProgramDriver app, string sentence)
-        {
-            TextBox txt = (TextBox)((Form)Get(app.Index, "wordForm")).Controls["txtWord"];
-            app.Ui(() => txt.Text = sentence);
-            app.Call(app.Index, "txtWord_KeyUP", txt, new KeyEventArgs(Keys.Return));
-            app.Idle(9);
-        }
         [Fact]
         public void FirstStartLogsInThroughTheTutorial()
         {
@@ -111,7 +104,7 @@ namespace Tests
                 Assert.True(menu.isExit);
                 app.Call(menu, "lblMinization_MouseClick", menu, Left);
                 app.Idle(1);
-                Assert.True(word.Visible);
+                WaitFor(() => app.Ui(() => word.Visible));
             }
         }
 
@@ -120,7 +113,7 @@ namespace Tests
         {
             using (ProgramDriver app = MainWindow())
             {
-                Say(app, "今天心情不错");
+                app.Say("今天心情不错");
                 string path = (string)Get(app.Index, "combinationPath");
                 Assert.StartsWith(server.WebPath + "result/", path);
                 Assert.Equal(path, ((PictureBox)Get(app.Index, "picBox")).ImageLocation);
@@ -130,7 +123,7 @@ namespace Tests
                 server.Stop();
                 try
                 {
-                    Say(app, "放假喽");
+                    app.Say("放假喽");
                     Assert.Equal("", Get(app.Index, "combinationPath"));
                     Assert.Same(Get(app.Index, "combinationImage"), ((PictureBox)Get(app.Index, "picBox")).Image);
                     Assert.True(((Form)Get(app.Index, "picForm")).Visible);

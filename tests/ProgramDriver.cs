@@ -59,6 +59,8 @@ namespace Tests
             // a new process: none of the last run's windows or avatar pages
             foreach (string form in new[] { "indexFormInfo", "loginFormInfo", "TutorialIndexFormInfo", "DicChildForm" })
                 Program.GetProperty(form, All).SetValue(null, null);
+            typeof(IndexForm).GetField("newDetail").SetValue(null, null);
+            Bll.SystemSetting.Sentence = Bll.SystemSetting.Suggestion = null;
             Bll.AvatarPagerManager.HeadList = Bll.AvatarPagerManager.HeadImgList = null;
             Bll.AvatarPagerManager.PageIdx = Bll.AvatarPagerManager.PageCount = Bll.AvatarPagerManager.PageSumCount = 0;
             thread = new Thread(() => Program.GetMethod("Main", All).Invoke(null, null)) { IsBackground = true };
@@ -162,7 +164,26 @@ namespace Tests
         /// <summary>Waits until the main window is idle in one of the given states.</summary>
         public void Idle(params int[] states)
         {
-            WaitFor(() => Index != null && states.Contains((int)Get(Index, "imageType")) && (int)Get(Index, "frame") >= (int)Get(Index, "frameCount"));
+            try
+            {
+                // read on the UI thread, so never in the middle of one of its handlers
+                WaitFor(() => Index != null && Ui(() => states.Contains((int)Get(Index, "imageType")) && (int)Get(Index, "frame") >= (int)Get(Index, "frameCount")));
+            }
+            catch (Exception)
+            {
+                lock (messages)
+                    Assert.Fail("main window not idle in " + string.Join(",", states) + ": state " + (Index == null ? "none" : Get(Index, "imageType") + " frame " + Get(Index, "frame") + "/" + Get(Index, "frameCount")) + "; messages: " + string.Join(" | ", messages) + " LOG " + ((string)Get(Bll.Common.logManager, "wrongText")).Substring(Math.Max(0, ((string)Get(Bll.Common.logManager, "wrongText")).Length - 600)));
+            }
+        }
+
+        /// <summary>Types a sentence into the text box and sends it with Enter; waits for the picture.</summary>
+        public void Say(string sentence)
+        {
+            TextBox txt = (TextBox)((Form)Get(Index, "wordForm")).Controls["txtWord"];
+            Ui(() => txt.Text = sentence);
+            WaitFor(() => Ui(() => (int)Get(Index, "frame") >= (int)Get(Index, "frameCount")));
+            Call(Index, "txtWord_KeyUP", txt, new KeyEventArgs(Keys.Return));
+            Idle(9);
         }
 
         public void Dispose()

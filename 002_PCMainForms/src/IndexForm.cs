@@ -214,9 +214,9 @@ namespace PCMainForms
                         sysMessForm.ShowIcon = false;
                         sysMessForm.ShowInTaskbar = false;
                         sysMessForm.FormBorderStyle = FormBorderStyle.None;
-                        // When sysMenuForm is not visible, the message form is shown owned by this
-                        // form. It then stays hidden until its bitmap is set.
-                        if (!sysMenuForm.Visible)//如果第二次启动
+                        // The message form is shown owned by this form once, so that it has a
+                        // handle for SetBits. It then stays hidden until its bitmap is set.
+                        if (!sysMessForm.Visible)//如果第二次启动
                             sysMessForm.Show(this);
                         sysMessForm.Visible = false;
                         sysMessForm.MouseMove += new MouseEventHandler(sysMessMove);
@@ -905,7 +905,7 @@ namespace PCMainForms
                     || returnXML.SelectSingleNode("response").SelectSingleNode("code") == null
                     || returnXML.SelectSingleNode("response").SelectSingleNode("code").InnerText != "1000")
                 {
-                    StatisticsData.CrashData("图片发送到官网失败[函数:lblGuanWang_MouseClick_PicMenuForm]:", returnXML.SelectSingleNode("response").SelectSingleNode("message").InnerText);
+                    StatisticsData.CrashData("图片发送到官网失败[函数:lblGuanWang_MouseClick_PicMenuForm]:", returnXML == null || returnXML.SelectSingleNode("response/message") == null ? "" : returnXML.SelectSingleNode("response/message").InnerText);
                     MessageBox.Show("发送失败");
                 }
                 else
@@ -1142,11 +1142,11 @@ namespace PCMainForms
         }
         /// <summary>
         /// Fires every 1500 ms after the exit clip's first frame. It closes only once the
-        /// statistics thread has ended and 退出动画播放完毕 has set isExit.
+        /// statistics thread, if one was started, has ended and 退出动画播放完毕 has set isExit.
         /// </summary>
         private void timer_Tick(object sender, EventArgs e)
         {
-            if (addlogThread != null && !addlogThread.IsAlive && isExit)
+            if ((addlogThread == null || !addlogThread.IsAlive) && isExit)
             {
                 try
                 {
@@ -1659,6 +1659,7 @@ namespace PCMainForms
                 timerManager.Interval = 30000;//30000默认一（半）分钟看看系统后台是否有新消息(30秒 = 30000毫秒)
             }
             timerManager.Tick += new EventHandler(timerManager_Elapsed);
+            timerManager.Start();
             timerSpeed = new Timer();//动画帧播放速度
             timerSpeed.Tick += new EventHandler(timerSpeed_Tick);
             #region 事件
@@ -2676,9 +2677,9 @@ namespace PCMainForms
             }
             else
             {
-                // The only place the exit statistics thread and the 1500 ms timerExit are started,
-                // and only when the network is up. timer_Tick closes the app once that thread has
-                // ended and isExit is set.
+                // The only place the 1500 ms timerExit and, when the network is up, the exit
+                // statistics thread are started. timer_Tick closes the app once isExit is set and
+                // that thread, if any, has ended.
                 if (imageType == 11 && frame == 0)//退出正在播放，并且正播放第一帧动画时
                 {
                     if (avaterMessForm != null)
@@ -2694,12 +2695,12 @@ namespace PCMainForms
                         copyImgMessForm = null;
                     }
                     StatisticsManager statisticsManager = new StatisticsManager();
+                    timerExit = new Timer();
+                    timerExit.Interval = 1500;
+                    timerExit.Tick += new EventHandler(timer_Tick);
+                    timerExit.Start();
                     if (Program.isNetwork)
                     {
-                        timerExit = new Timer();
-                        timerExit.Interval = 1500;
-                        timerExit.Tick += new EventHandler(timer_Tick);
-                        timerExit.Start();
                         addlogThread = new Thread(new ThreadStart(statisticsManager.AddLog));
                         addlogThread.Name = "addlogThread";
                         addlogThread.IsBackground = true;
@@ -2891,12 +2892,12 @@ namespace PCMainForms
             {
                 if (!(promptCount == -1))
                 {
+                    isTxtChange = false;
                     txtWord.Text = SystemSetting.Sentence[promptCount - 1];
                     txtWord.SelectAll();
                     imageType = 17;
                     MainSetting();
                 }
-                isTxtChange = true;
                 if (messForm == null)
                     MessFormLoad();
                 messForm.Location = new Point(Location.X + 380, Location.Y + 250);
@@ -2923,7 +2924,7 @@ namespace PCMainForms
             }
             isOpen = true;
             OpenControls();//操作框的控件打开可用性
-            isTxtChange = false;
+            isTxtChange = true;
         }
         /// <summary>
         /// 等待出图动画播放完毕

@@ -292,6 +292,7 @@ namespace PCMainForms
                 // is true, which the page clears through MyMSNMessageBox.
                 if (Program.isNetwork)
                 {
+                    if (pic != null) Clipboard.SetImage(pic);
                     tuisong.JumpToWindow("msn");
                     if (Program.isShowMSN)
                     {
@@ -320,6 +321,7 @@ namespace PCMainForms
             {
                 if (Program.isNetwork)
                 {
+                    if (pic != null) Clipboard.SetImage(pic);
                     tuisong.JumpToWindow("qq");
 
                     // The prompt appears only while isShowQQ is true, which the page clears
@@ -346,13 +348,12 @@ namespace PCMainForms
             if (e.Button == MouseButtons.Left)
             {
 
-                // Offline only warns; the upload below is still scheduled.
+                // Offline only warns; nothing is shared.
                 if (!Program.isNetwork)
                 {
                     MessageBox.Show("您的网络未连接或网速过低,网络稳定使用会更流畅哦!^_^.", "温馨提示");
                 }
-
-                if (Program.indexFormInfo != null)
+                else if (Program.indexFormInfo != null)
                 {
                     // sendType values used in this form: 0 Tencent, 1 Sina, 2 renren, 3 lblsouhu,
                     // 4 official site.
@@ -387,7 +388,7 @@ namespace PCMainForms
                 {
                     MessageBox.Show("您的网络未连接或网速过低,网络稳定使用会更流畅哦!^_^.", "温馨提示");
                 }
-                if (Program.indexFormInfo != null)
+                else if (Program.indexFormInfo != null)
                 {
                     Program.indexFormInfo.sendType = 0;
                     Program.indexFormInfo.GetWatermarkPath();
@@ -416,7 +417,7 @@ namespace PCMainForms
                 {
                     MessageBox.Show("您的网络未连接或网速过低,网络稳定使用会更流畅哦!^_^.", "温馨提示");
                 } 
-                if (Program.indexFormInfo != null)
+                else if (Program.indexFormInfo != null)
                 {
                     Program.indexFormInfo.sendType = 3;
 
@@ -444,7 +445,7 @@ namespace PCMainForms
                 {
                     MessageBox.Show("您的网络未连接或网速过低,网络稳定使用会更流畅哦!^_^.", "温馨提示");
                 }
-                if (Program.indexFormInfo != null)
+                else if (Program.indexFormInfo != null)
                 {
                     Program.indexFormInfo.sendType = 2;
                     Program.indexFormInfo.GetWatermarkPath();
