@@ -23,10 +23,7 @@ namespace Tests
             string user = new Random().Next(100000, 999999).ToString();
             byte[] sent;
             uploaded = Enumerable.Range(0, uploads).Select(n => ServerTests.Upload("SimsTalk_PC_" + user, ServerTests.Photo(Color.FromArgb(40 * n, 90, 200)), out sent)).Reverse().ToArray();
-            SavedUser(user);
-            ProgramDriver app = new ProgramDriver();
-            app.Idle(17);
-            return app;
+            return MainWindow(user);
         }
 
         private static AvatarForm OpenAvatars(ProgramDriver app)

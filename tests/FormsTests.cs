@@ -21,14 +21,6 @@ namespace Tests
             this.server = server;
         }
 
-        private static ProgramDriver MainWindow()
-        {
-            SavedUser("1");
-            ProgramDriver app = new ProgramDriver();
-            app.Idle(17);
-            return app;
-        }
-
         [Fact]
         public void FirstStartLogsInThroughTheTutorial()
         {

@@ -20,14 +20,6 @@ namespace Tests
             this.server = server;
         }
 
-        private static ProgramDriver MainWindow()
-        {
-            SavedUser("1");
-            ProgramDriver app = new ProgramDriver();
-            app.Idle(17);
-            return app;
-        }
-
         private static PicMenuForm PictureMenu(ProgramDriver app)
         {
             app.Call(app.Index, "picBox_MouseDown", Get(app.Index, "picBox"), new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));

@@ -176,6 +176,15 @@ namespace Tests
             }
         }
 
+        /// <summary>Starts the program for a saved user and waits for its main window.</summary>
+        public static ProgramDriver MainWindow(string user = "1")
+        {
+            SavedUser(user);
+            ProgramDriver app = new ProgramDriver();
+            app.Idle(17);
+            return app;
+        }
+
         /// <summary>Types a sentence into the text box and sends it with Enter; waits for the picture.</summary>
         public void Say(string sentence)
         {

@@ -65,30 +65,9 @@ namespace PCMainForms
             picHead.Size = new Size(131, 131);
             picHead.SizeMode = PictureBoxSizeMode.Zoom;
             picHead.Name = "picHead";
-            PictureBox picOK = new PictureBox();
-            picOK.Cursor = Cursors.Hand;
-            picOK.Image = Resources.确定;
-            picOK.Location = new Point(150, 110);
-            picOK.Name = "picOK";
-            picOK.SizeMode = PictureBoxSizeMode.AutoSize;
-            picOK.Click += new EventHandler(picOK_Click);
-            PictureBox picClose = new PictureBox();
-            picClose.Cursor = Cursors.Hand;
-            picClose.Image = Resources.close;
-            picClose.Location = new Point(268, 0);
-            picClose.Name = "picClose";
-            picClose.SizeMode = PictureBoxSizeMode.AutoSize;
-            picClose.Click += new EventHandler(picClose_Click);
-            controlForm.Controls.Add(lblTip);
-            controlForm.Controls.Add(picHead);
-            controlForm.Controls.Add(picOK);
-            controlForm.Controls.Add(picClose);
-            controlForm.BackColor = ColorTranslator.FromHtml("#fde1f0");
-            controlForm.ShowIcon = false;
-            controlForm.ShowInTaskbar = false;
-            controlForm.FormBorderStyle = FormBorderStyle.None;
-            controlForm.StartPosition = FormStartPosition.Manual;
-            controlForm.Size = new Size(290, 166);
+            PictureBox picOK = ImageButton("picOK", Resources.确定, new Point(150, 110), new EventHandler(picOK_Click));
+            PictureBox picClose = ImageButton("picClose", Resources.close, new Point(268, 0), new EventHandler(picClose_Click));
+            LoadControlForm(controlForm, lblTip, picHead, picOK, picClose);
             controlForm.Show(this);
         }
 
