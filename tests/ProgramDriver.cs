@@ -172,7 +172,7 @@ namespace Tests
             catch (Exception)
             {
                 lock (messages)
-                    Assert.Fail("main window not idle in " + string.Join(",", states) + ": state " + (Index == null ? "none" : Get(Index, "imageType") + " frame " + Get(Index, "frame") + "/" + Get(Index, "frameCount")) + "; messages: " + string.Join(" | ", messages) + " LOG " + ((string)Get(Bll.Common.logManager, "wrongText")).Substring(Math.Max(0, ((string)Get(Bll.Common.logManager, "wrongText")).Length - 600)));
+                    Assert.Fail("main window not idle in " + string.Join(",", states) + ": state " + (Index == null ? "none" : Get(Index, "imageType") + " frame " + Get(Index, "frame") + "/" + Get(Index, "frameCount")) + "; messages: " + string.Join(" | ", messages));
             }
         }
 
@@ -204,8 +204,9 @@ namespace Tests
                 Ui(() => { Program.GetMethod("DicChildFormClear", All).Invoke(null, null); Application.Exit(); });
             Assert.True(thread.Join(30000), "the program did not end");
             // the end of a process would stop the main window's network check too
-            if (index != null && Get(index, "checkNetworkTimer") != null)
-                ((Timer)Get(index, "checkNetworkTimer")).Dispose();
+            Timer networkCheck = index == null ? null : (Timer)Get(index, "checkNetworkTimer");
+            if (networkCheck != null)
+                networkCheck.Dispose();
             GC.Collect();
             GC.WaitForPendingFinalizers();
         }

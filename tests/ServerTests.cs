@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -213,10 +212,9 @@ namespace Tests
 
         private static XmlDocument LogIn(string name, string pass)
         {
-            // as UserInfoManager.GetUserByNameAndPass builds it, with Translation.Encode's hash
-            byte[] hash = new SHA512Managed().ComputeHash(new UnicodeEncoding().GetBytes(pass));
+            // as UserInfoManager.GetUserByNameAndPass builds it
             Func<string, string> esc = v => v.Replace("\\", "\\\\").Replace("'", "''");
-            return new UserinfoWebService().GetUserInfoByXmlCondition(" AND `username`='" + esc(name) + "' AND `password`='" + esc(string.Concat(hash.Select(b => b.ToString()))) + "'");
+            return new UserinfoWebService().GetUserInfoByXmlCondition(" AND `username`='" + esc(name) + "' AND `password`='" + esc(PCMainForms.Translation.Encode(pass)) + "'");
         }
 
         /// <summary>One page of the avatar list, paged as AvatarForm pages it.</summary>

@@ -9,11 +9,8 @@ namespace Bll
     /// </summary>
     public class OffLinePhoto
     {
-        private string startupPath;
-
         public OffLinePhoto(string startupPath)
         {
-            this.startupPath = startupPath;
         }
 
         /// <summary>

@@ -58,18 +58,17 @@ namespace Bll
             }
 
             //asmx返回string时为 <string xmlns="http://tempuri.org/">&lt;response&gt;...</string>
+            XmlDocument xmldoc;
             try
             {
-                XmlDocument xmldoc = new XmlDocument();
-                xmldoc.XmlResolver = null;
-                xmldoc.LoadXml(result);
-                if (xmldoc.DocumentElement.LocalName == "string" && xmldoc.DocumentElement.InnerText.Trim().StartsWith("<"))
-                    return xmldoc.DocumentElement.InnerText.Trim();
+                xmldoc = Common.StringToXml(result);
             }
-            catch (XmlException)
+            catch (Exception)
             {
+                return result;
             }
-            return result;
+            string inner = xmldoc.DocumentElement.InnerText.Trim();
+            return xmldoc.DocumentElement.LocalName == "string" && inner.StartsWith("<") ? inner : result;
         }
 
         /// <summary>
