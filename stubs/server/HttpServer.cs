@@ -24,7 +24,7 @@ namespace StubServer
         private readonly string www;
         private readonly string serviceList;
 
-        public HttpServer(int port, Services services, string www)
+        public HttpServer(int port, Services services, string www, string pingIP)
         {
             this.services = services;
             this.www = www;
@@ -32,7 +32,7 @@ namespace StubServer
             StringBuilder list = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ServiceInfo>\r\n");
             foreach (string name in ServiceNames)
                 list.AppendFormat("  <Service name=\"{0}\" url=\"{1}{2}.asmx\" />\r\n", name, root, name.EndsWith("Url") ? name.Substring(0, name.Length - 3) : name);
-            list.Append("  <Service name=\"PingIP\" url=\"127.0.0.1\" />\r\n</ServiceInfo>\r\n");
+            list.AppendFormat("  <Service name=\"PingIP\" url=\"{0}\" />\r\n</ServiceInfo>\r\n", pingIP);
             serviceList = list.ToString();
             listener.Prefixes.Add(root);
         }

@@ -33,7 +33,7 @@ namespace StubServer
 
             FtpServer ftp = new FtpServer();
             ftp.Start(Setting("python"), ftpPort, www, Setting("ftpUser"), Setting("ftpPass"));
-            HttpServer http = new HttpServer(port, new Services(db, www, port), www);
+            HttpServer http = new HttpServer(port, new Services(db, www, port), www, Setting("pingIP"));
             http.Start();
             Console.WriteLine("StubServer listening on http://127.0.0.1:{0}/ (FTP 127.0.0.1:{1}), data in {2}; Ctrl+C stops it", port, ftpPort, data);
 
