@@ -3,24 +3,37 @@
  * program calls through [DllImport] and that Mono on Linux does not have. The exe's App.config
  * maps those DLL names to this library (libwin32stub.so) with <dllmap>.
  *
- * It draws nothing: the layered-window calls (GetDC ... UpdateLayeredWindow ... DeleteDC) only
- * hand out and take back fake handles, and the gamma ramp is only remembered. What it does for
- * real:
+ * What it does for real:
+ *   - UpdateLayeredWindow shows the bitmap selected into the source DC as the window's whole look,
+ *     on the X server through its own connection: the form's client window is redirected off
+ *     screen (Composite), so Mono's painting and the child controls don't show but still take the
+ *     mouse, as on Windows; the bitmap becomes the top-level window's background, and the
+ *     top-level window's shape is the bitmap's visible pixels (alpha of 128 or more; X has no
+ *     blending here), so elsewhere the desktop shows and clicks fall through. A thread keeps the
+ *     windows shown with Show(owner) (WM_TRANSIENT_FOR) above their owner, as Windows does;
  *   - DeleteObject frees the bitmap that Mono's Bitmap.GetHbitmap() handed out (under Mono that
  *     "HBITMAP" is a libgdiplus GpBitmap, freed with GdipDisposeImage), so no frame leaks;
- *   - GetAsyncKeyState reads the mouse buttons from the X server (libX11 loaded at first use);
+ *   - GetAsyncKeyState reads the mouse buttons from the X server;
  *   - LoadLibrary/GetProcAddress/FreeLibrary are dlopen/dlsym/dlclose, adding ".dll" and looking
  *     in the folder that holds this library (it is copied beside the exe) first.
+ * GetDC, CreateCompatibleDC and SelectObject hand out and take back made-up handles, and the
+ * gamma ramp is only remembered.
  *
  * Handles and pointers are 64-bit (IntPtr on the C# side), BOOL is int.
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
+#include <poll.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <X11/Xlib.h>
+#include <X11/Xatom.h>
+#include <X11/Xutil.h>
+#include <X11/extensions/shape.h>
+#include <X11/extensions/Xcomposite.h>
 
 #define EXPORT __attribute__((visibility("default")))
 
@@ -121,8 +134,16 @@ EXPORT void *SelectObject(void *hdc, void *hobj)
 }
 
 /* libgdiplus, which Mono has already loaded for System.Drawing. */
+typedef struct { int X, Y, Width, Height; } GpRect;
+typedef struct { unsigned int Width, Height; int Stride; int PixelFormat; void *Scan0; uintptr_t Reserved; } BitmapData;
+#define ImageLockModeRead    1
+#define PixelFormat32bppARGB 0x26200A   /* B,G,R,A in memory, not premultiplied */
 typedef int (*GdipDisposeImage_fn)(void *image);
+typedef int (*GdipBitmapLockBits_fn)(void *bitmap, const GpRect *rect, unsigned int flags, int format, BitmapData *data);
+typedef int (*GdipBitmapUnlockBits_fn)(void *bitmap, BitmapData *data);
 static GdipDisposeImage_fn gdip_dispose_image;
+static GdipBitmapLockBits_fn gdip_lock_bits;
+static GdipBitmapUnlockBits_fn gdip_unlock_bits;
 static pthread_once_t gdip_once = PTHREAD_ONCE_INIT;
 
 static void load_gdiplus(void)
@@ -132,8 +153,11 @@ static void load_gdiplus(void)
         lib = dlopen("libgdiplus.so.0", RTLD_NOW);
     if (lib == NULL)
         lib = dlopen("libgdiplus.so", RTLD_NOW);
-    if (lib != NULL)
-        gdip_dispose_image = (GdipDisposeImage_fn)dlsym(lib, "GdipDisposeImage");
+    if (lib == NULL)
+        return;
+    gdip_dispose_image = (GdipDisposeImage_fn)dlsym(lib, "GdipDisposeImage");
+    gdip_lock_bits = (GdipBitmapLockBits_fn)dlsym(lib, "GdipBitmapLockBits");
+    gdip_unlock_bits = (GdipBitmapUnlockBits_fn)dlsym(lib, "GdipBitmapUnlockBits");
 }
 
 /*
@@ -152,17 +176,257 @@ EXPORT BOOL DeleteObject(void *hobj)
     return gdip_dispose_image(hobj) == 0 /* Ok */;
 }
 
+/* ------------------------------------------------------------------------------------------ */
+/* The X server, through a connection of our own                                               */
+/* ------------------------------------------------------------------------------------------ */
+
+static pthread_mutex_t x_lock = PTHREAD_MUTEX_INITIALIZER;
+static Display *x_display;            /* our own connection, used under x_lock only */
+static time_t x_last_try;             /* when opening failed, try again at most once a second */
+
+/*
+ * Mono's X error handler is process-wide; while we talk to the server ours stands in front of it,
+ * notes the errors of our connection (a window Mono has just destroyed) and hands on the others.
+ */
+static XErrorHandler x_previous_handler;
+static int x_failed;
+
+static int on_x_error(Display *dpy, XErrorEvent *error)
+{
+    if (dpy == x_display) {
+        x_failed = 1;
+        return 0;
+    }
+    return x_previous_handler != NULL ? x_previous_handler(dpy, error) : 0;
+}
+
+static void x_begin(void)
+{
+    x_failed = 0;
+    x_previous_handler = XSetErrorHandler(on_x_error);
+}
+
+/* Waits for the server's answers to our requests; false when one of them failed. */
+static int x_end(void)
+{
+    XSync(x_display, False);
+    XSetErrorHandler(x_previous_handler);
+    return !x_failed;
+}
+
+/*
+ * Windows keeps a window shown with Show(owner) above its owner. Here no window manager does:
+ * every owned top-level window (WM_TRANSIENT_FOR) that lies below its owner is raised. Raising
+ * one restacks the windows again, so a chain of owners comes into order over the next calls.
+ */
+static void keep_owned_above(Display *dpy)
+{
+    Window root, parent, *children = NULL;
+    unsigned int n = 0;
+    if (!XQueryTree(dpy, DefaultRootWindow(dpy), &root, &parent, &children, &n))
+        return;
+    for (unsigned int i = 0; i < n; i++) {           /* bottom to top */
+        Window owner;
+        XWindowAttributes at;
+        if (!XGetTransientForHint(dpy, children[i], &owner))
+            continue;
+        for (unsigned int j = i + 1; j < n; j++) {
+            if (children[j] == owner) {
+                if (XGetWindowAttributes(dpy, children[i], &at) && at.map_state == IsViewable)
+                    XRaiseWindow(dpy, children[i]);
+                break;
+            }
+        }
+    }
+    if (children != NULL)
+        XFree(children);
+}
+
+/* Our thread: whenever a top-level window is mapped, moved or restacked, owned ones are put back above. */
+static void *watch_windows(void *unused)
+{
+    (void)unused;
+    struct pollfd input = { ConnectionNumber(x_display), POLLIN, 0 };
+    for (;;) {
+        poll(&input, 1, 250);   /* the timeout also takes the events other calls read in */
+        pthread_mutex_lock(&x_lock);
+        int restacked = 0;
+        while (XPending(x_display) > 0) {
+            XEvent event;
+            XNextEvent(x_display, &event);
+            restacked |= event.type == MapNotify || event.type == ConfigureNotify;
+        }
+        if (restacked) {
+            x_begin();
+            keep_owned_above(x_display);
+            x_end();
+        }
+        pthread_mutex_unlock(&x_lock);
+    }
+    return NULL;
+}
+
+static int open_x(void)
+{
+    if (x_display != NULL)
+        return 1;
+    time_t now = time(NULL);
+    if (x_last_try != 0 && now == x_last_try)
+        return 0;
+    x_last_try = now;
+    x_display = XOpenDisplay(NULL);
+    if (x_display == NULL)
+        return 0;
+    XSelectInput(x_display, DefaultRootWindow(x_display), SubstructureNotifyMask);
+    pthread_t watcher;
+    if (pthread_create(&watcher, NULL, watch_windows, NULL) == 0)
+        pthread_detach(watcher);
+    return 1;
+}
+
+/* ------------------------------------------------------------------------------------------ */
+/* Layered windows: UpdateLayeredWindow                                                        */
+/* ------------------------------------------------------------------------------------------ */
+
 typedef struct { int x, y; } POINT;
 typedef struct { int cx, cy; } SIZE;
 typedef struct { unsigned char BlendOp, BlendFlags, SourceConstantAlpha, AlphaFormat; } BLENDFUNCTION;
 
-/* Draws nothing: the window keeps whatever Mono paints in it. */
+#define ALPHA_VISIBLE 128   /* pixels with at least this alpha belong to the window */
+
+/* The pixels of the bitmap's rectangle as 0xAARRGGBB, row after row; NULL when unreadable. */
+static uint32_t *copy_pixels(void *bitmap, int x, int y, int w, int h)
+{
+    pthread_once(&gdip_once, load_gdiplus);
+    if (gdip_lock_bits == NULL || gdip_unlock_bits == NULL)
+        return NULL;
+    GpRect rect = { x, y, w, h };
+    /* libgdiplus keeps private fields after the public BitmapData */
+    union { BitmapData data; char room[512]; } locked;
+    memset(&locked, 0, sizeof locked);
+    if (gdip_lock_bits(bitmap, &rect, ImageLockModeRead, PixelFormat32bppARGB, &locked.data) != 0)
+        return NULL;
+    uint32_t *pixels = malloc((size_t)w * h * 4);
+    for (int row = 0; pixels != NULL && row < h; row++)
+        memcpy(pixels + (size_t)row * w, (char *)locked.data.Scan0 + (ptrdiff_t)row * locked.data.Stride, (size_t)w * 4);
+    gdip_unlock_bits(bitmap, &locked.data);
+    return pixels;
+}
+
+/* Whether the window carries the property (false when it can't be read). */
+static int has_property(Display *dpy, Window window, Atom property)
+{
+    Atom type = None;
+    int format;
+    unsigned long count, after;
+    unsigned char *value = NULL;
+    XGetWindowProperty(dpy, window, property, 0, 1, False, AnyPropertyType, &type, &format, &count, &after, &value);
+    if (value != NULL)
+        XFree(value);
+    return type != None;
+}
+
+/* The top-level window's background becomes the picture, placed over the client window. */
+static void set_background(Display *dpy, Window top, XWindowAttributes *at, uint32_t *pixels, int w, int h)
+{
+    XImage *image = XCreateImage(dpy, at->visual, at->depth, ZPixmap, 0, (char *)pixels, w, h, 32, w * 4);
+    if (image == NULL)
+        return;
+    image->byte_order = LSBFirst;   /* B,G,R,A in memory */
+    Pixmap pixmap = XCreatePixmap(dpy, top, at->x + w, at->y + h, at->depth);
+    GC gc = XCreateGC(dpy, pixmap, 0, NULL);
+    XPutImage(dpy, pixmap, gc, image, 0, 0, at->x, at->y, w, h);
+    XFreeGC(dpy, gc);
+    image->data = NULL;             /* the pixels stay the caller's */
+    XDestroyImage(image);
+    XSetWindowBackgroundPixmap(dpy, top, pixmap);
+    XFreePixmap(dpy, pixmap);
+    XClearWindow(dpy, top);
+}
+
+/* The top-level window's shape: one rectangle per run of visible pixels in each row. */
+static void set_shape(Display *dpy, Window top, int left, int top_y, const uint32_t *pixels, int w, int h)
+{
+    size_t n = 0, room = 256;
+    XRectangle *rects = malloc(room * sizeof *rects);
+    for (int y = 0; rects != NULL && y < h; y++) {
+        const uint32_t *row = pixels + (size_t)y * w;
+        for (int x = 0; x < w; x++) {
+            if ((row[x] >> 24) < ALPHA_VISIBLE)
+                continue;
+            int start = x;
+            while (x < w && (row[x] >> 24) >= ALPHA_VISIBLE)
+                x++;
+            if (n == room) {
+                XRectangle *more = realloc(rects, (room *= 2) * sizeof *rects);
+                if (more == NULL) {
+                    free(rects);
+                    return;
+                }
+                rects = more;
+            }
+            rects[n++] = (XRectangle){ (short)start, (short)y, (unsigned short)(x - start), 1 };
+        }
+    }
+    if (rects == NULL)
+        return;
+    XShapeCombineRectangles(dpy, top, ShapeBounding, left, top_y, rects, (int)n, ShapeSet, YXBanded);
+    free(rects);
+}
+
+/*
+ * Under Mono the HWND is the form's client X window, a child of its top-level window. The client
+ * window is redirected off screen (Composite, manual: nothing draws it), so neither Mono's
+ * painting nor the child controls show, while the mouse still reaches them; what shows is the
+ * top-level window's background, the picture, and its shape keeps only the visible pixels.
+ */
+static BOOL show_layered(Display *dpy, Window client, uint32_t *pixels, int w, int h)
+{
+    static Atom redirected_atom;
+    if (redirected_atom == None)
+        redirected_atom = XInternAtom(dpy, "_WIN32STUB_LAYERED", False);
+    Window root, top, *children = NULL;
+    unsigned int n = 0;
+    XWindowAttributes at;
+    if (!XQueryTree(dpy, client, &root, &top, &children, &n) || !XGetWindowAttributes(dpy, client, &at))
+        return FALSE;
+    if (children != NULL)
+        XFree(children);
+    if (!has_property(dpy, client, redirected_atom)) {
+        XCompositeRedirectWindow(dpy, client, CompositeRedirectManual);
+        XChangeProperty(dpy, client, redirected_atom, XA_CARDINAL, 32, PropModeReplace, (unsigned char *)&client, 1);
+    }
+    set_background(dpy, top, &at, pixels, w, h);
+    set_shape(dpy, top, at.x, at.y, pixels, w, h);
+    return TRUE;
+}
+
 EXPORT BOOL UpdateLayeredWindow(void *hwnd, void *hdcDst, POINT *pptDst, SIZE *psize, void *hdcSrc,
                                 POINT *pptSrc, int crKey, BLENDFUNCTION *pblend, int dwFlags)
 {
-    (void)hwnd; (void)hdcDst; (void)pptDst; (void)psize; (void)hdcSrc;
-    (void)pptSrc; (void)crKey; (void)pblend; (void)dwFlags;
-    return TRUE;
+    (void)hdcDst; (void)pptDst; (void)crKey; (void)pblend; (void)dwFlags;
+    int slot = mem_dc_slot(hdcSrc);
+    if (hwnd == NULL || psize == NULL || psize->cx <= 0 || psize->cy <= 0 || slot < 0)
+        return FALSE;
+    pthread_mutex_lock(&dc_lock);
+    void *bitmap = dc_used[slot] ? dc_selected[slot] : NULL;
+    pthread_mutex_unlock(&dc_lock);
+    if (bitmap == NULL || is_fake(bitmap))
+        return FALSE;
+    /* DeleteObject frees the bitmap right after this call: the pixels are copied first */
+    uint32_t *pixels = copy_pixels(bitmap, pptSrc ? pptSrc->x : 0, pptSrc ? pptSrc->y : 0, psize->cx, psize->cy);
+    if (pixels == NULL)
+        return FALSE;
+    BOOL ok = FALSE;
+    pthread_mutex_lock(&x_lock);
+    if (open_x()) {
+        x_begin();
+        ok = show_layered(x_display, (Window)hwnd, pixels, psize->cx, psize->cy);
+        ok = x_end() && ok;
+    }
+    pthread_mutex_unlock(&x_lock);
+    free(pixels);
+    return ok;
 }
 
 /* ------------------------------------------------------------------------------------------ */
@@ -208,53 +472,9 @@ EXPORT int SetDeviceGammaRamp(void *hdc, void *ramp)
 /* GetAsyncKeyState: the mouse buttons, read from the X server                                 */
 /* ------------------------------------------------------------------------------------------ */
 
-/* The few Xlib declarations needed, so that no -dev package is needed to build. */
-typedef struct _XDisplay Display;
-typedef unsigned long XWindow;
-typedef Display *(*XOpenDisplay_fn)(const char *name);
-typedef XWindow (*XDefaultRootWindow_fn)(Display *dpy);
-typedef int (*XQueryPointer_fn)(Display *dpy, XWindow w, XWindow *root, XWindow *child,
-                                int *root_x, int *root_y, int *win_x, int *win_y,
-                                unsigned int *mask);
-#define Button1Mask (1u << 8)
-#define Button2Mask (1u << 9)
-#define Button3Mask (1u << 10)
-
 #define VK_LBUTTON 0x01
 #define VK_RBUTTON 0x02
 #define VK_MBUTTON 0x04
-
-static pthread_mutex_t x_lock = PTHREAD_MUTEX_INITIALIZER;
-static Display *x_display;            /* our own connection, used under x_lock only */
-static XQueryPointer_fn x_query_pointer;
-static XWindow x_root;
-static time_t x_last_try;             /* when opening failed, try again at most once a second */
-
-static int open_x(void)
-{
-    if (x_display != NULL)
-        return 1;
-    time_t now = time(NULL);
-    if (x_last_try != 0 && now == x_last_try)
-        return 0;
-    x_last_try = now;
-    static void *libx11;
-    if (libx11 == NULL)
-        libx11 = dlopen("libX11.so.6", RTLD_NOW | RTLD_LOCAL);
-    if (libx11 == NULL)
-        return 0;
-    XOpenDisplay_fn open_display = (XOpenDisplay_fn)dlsym(libx11, "XOpenDisplay");
-    XDefaultRootWindow_fn default_root = (XDefaultRootWindow_fn)dlsym(libx11, "XDefaultRootWindow");
-    x_query_pointer = (XQueryPointer_fn)dlsym(libx11, "XQueryPointer");
-    if (open_display == NULL || default_root == NULL || x_query_pointer == NULL)
-        return 0;
-    Display *dpy = open_display(NULL);
-    if (dpy == NULL)
-        return 0;
-    x_root = default_root(dpy);
-    x_display = dpy;
-    return 1;
-}
 
 /* 0x8000 when the button is down now; 0 otherwise, for other keys, or without a display. */
 EXPORT short GetAsyncKeyState(int vkey)
@@ -270,9 +490,9 @@ EXPORT short GetAsyncKeyState(int vkey)
     int ok = 0;
     pthread_mutex_lock(&x_lock);
     if (open_x()) {
-        XWindow root, child;
+        Window root, child;
         int rx, ry, wx, wy;
-        ok = x_query_pointer(x_display, x_root, &root, &child, &rx, &ry, &wx, &wy, &mask);
+        ok = XQueryPointer(x_display, DefaultRootWindow(x_display), &root, &child, &rx, &ry, &wx, &wy, &mask);
     }
     pthread_mutex_unlock(&x_lock);
     return (ok && (mask & wanted)) ? (short)0x8000 : 0;
