@@ -78,12 +78,15 @@ namespace Tests
                 Assert.NotNull(Get(index, "picForm"));
                 Assert.NotNull(Get(index, "messForm"));
 
-                Point start = index.Location;
+                Point start = index.Location, pointer = Point.Empty;
+                app.Ui(() => pointer = Cursor.Position);
                 app.Ui(() => Cursor.Position = new Point(start.X + 500, start.Y + 200));
                 app.Call(index, "Form2_MouseDown", index, Left);
                 app.Ui(() => Cursor.Position = new Point(start.X + 440, start.Y + 170));
                 app.Call(index, "Form2_MouseMove", index, Left);
                 app.Call(index, "Form2_MouseUp", index, Left);
+                // The real pointer goes back, so it rests over no later test's controls.
+                app.Ui(() => Cursor.Position = pointer);
                 Assert.Equal(new Point(start.X - 60, start.Y - 30), index.Location);
                 Assert.Equal(new Point(index.Left + 393, index.Top + 282), word.Location);
 
