@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Xml;
 using Bll;
 using Xunit;
@@ -15,7 +17,9 @@ namespace Tests
         // uploads, systems, page count, page: type, upload first/count, system first/count
         [InlineData(20, 10, 4, 0, "upload", 0, 8, -1, -1)]
         [InlineData(20, 10, 4, 2, "sum", 16, 4, 0, 4)]
-        [InlineData(20, 10, 4, 3, "system", -1, -1, 4, 8)]
+        [InlineData(20, 10, 4, 3, "system", -1, -1, 4, 6)]
+        [InlineData(20, 2, 3, 2, "sum", 16, 4, 0, 2)]
+        [InlineData(0, 0, 0, 0, "system", -1, -1, 0, 0)]
         [InlineData(0, 3, 1, 5, "system", -1, -1, 0, 3)]
         [InlineData(3, 10, 2, -2, "sum", 0, 3, 0, 5)]
         public void AvatarPagesSplitUploadsAndSystemHeads(int uploads, int systems, int pages, int page, string type, int upFirst, int upTotal, int sysFirst, int sysTotal)
@@ -34,12 +38,13 @@ namespace Tests
             Assert.Equal(upTotal, AvatarPagerManager.uploadTotalNum);
             Assert.Equal(sysFirst, AvatarPagerManager.sysHeadFirstNum);
             Assert.Equal(sysTotal, AvatarPagerManager.sysHeadTotalNum);
-            Assert.InRange(AvatarPagerManager.PageIdx, 0, pages - 1);
+            Assert.InRange(AvatarPagerManager.PageIdx, 0, Math.Max(0, pages - 1));
         }
 
         [Theory]
         [InlineData(1, 3, 40, 1, 15, 15)]
-        [InlineData(7, 3, 40, 2, 30, 15)]
+        [InlineData(7, 3, 40, 2, 30, 10)]
+        [InlineData(0, 0, 0, 0, 0, 0)]
         [InlineData(-1, 1, 7, 0, 0, 7)]
         public void CheekPagesAreClampedAndSized(int page, int pages, int sum, int idx, int first, int total)
         {
@@ -75,18 +80,40 @@ namespace Tests
         }
 
         [Fact]
-        public void EncryptedFileDecryptsToTheSameBytes()
+        public void EncryptedFileDecryptsToTheSameBytesOverALongerFile()
         {
-            string plain = Path.GetTempFileName(), secret = Path.GetTempFileName();
+            string plain = Path.GetTempFileName(), secret = Path.GetTempFileName(), back = Path.GetTempFileName();
             byte[] data = new byte[1000];
             new Random(1).NextBytes(data);
             File.WriteAllBytes(plain, data);
-            File.Delete(secret);
+            File.WriteAllBytes(secret, new byte[3000]);
+            File.WriteAllBytes(back, new byte[3000]);
 
             Common.EncryptFile(new FileStream(plain, FileMode.Open), secret, "YOUR_RESOURCE_KEY");
 
             Assert.NotEqual(data, File.ReadAllBytes(secret));
             Assert.Equal(data, Common.DecryptFile(new FileStream(secret, FileMode.Open), "YOUR_RESOURCE_KEY"));
+            Common.DecryptFile(new FileStream(secret, FileMode.Open), back, "YOUR_RESOURCE_KEY");
+            Assert.Equal(data, File.ReadAllBytes(back));
+        }
+    }
+
+    public class PasswordTests
+    {
+        [Fact]
+        public void PasswordHashesAgreeWhenMadeOnSeveralThreads()
+        {
+            string[] words = Enumerable.Range(0, 300).Select(i => "test" + i).ToArray();
+            foreach (Func<string, string> encode in new Func<string, string>[] { PCMainForms.Translation.Encode, global::Translation.Encode })
+            {
+                string[] alone = words.Select(encode).ToArray();
+                string[][] together = new string[4][];
+                Thread[] threads = Enumerable.Range(0, 4).Select(t => new Thread(() => together[t] = words.Select(encode).ToArray())).ToArray();
+                foreach (Thread thread in threads) thread.Start();
+                foreach (Thread thread in threads) thread.Join();
+                foreach (string[] hashes in together)
+                    Assert.Equal(alone, hashes);
+            }
         }
     }
 

@@ -34,7 +34,8 @@ public static class Translation
 
     public static string Encode(string Content)
     {
-        byte[] aResult = managed.ComputeHash(code.GetBytes(Content));
+        byte[] aResult;
+        lock (managed) aResult = managed.ComputeHash(code.GetBytes(Content));
         StringBuilder result = new StringBuilder();
         for (int i = 0; i < aResult.Length; i++)
         {

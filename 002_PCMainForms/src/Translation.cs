@@ -9,7 +9,8 @@ namespace PCMainForms
         private static SHA512Managed managed = new SHA512Managed();
         public static string Encode(string Content)
         {
-            byte[] CodePass = managed.ComputeHash(code.GetBytes(Content));
+            byte[] CodePass;
+            lock (managed) CodePass = managed.ComputeHash(code.GetBytes(Content));
 
             StringBuilder I = new StringBuilder();
             // Each hash byte is appended as an unpadded decimal with no separator, so output

@@ -51,10 +51,9 @@ namespace Bll
         /// </summary>
         public void SetingAvatarPagerParameter()
         {
-            // The order matters here. When PageCount is 0, the second check sets PageIdx to -1
-            // after the first clamp.
-            if (PageIdx < 0) PageIdx = 0;
+            // Clamp above the last page first, then below zero, so PageIdx stays 0 when PageCount is 0.
             if (PageIdx > (PageCount - 1)) PageIdx = PageCount - 1;
+            if (PageIdx < 0) PageIdx = 0;
             if (UploadHeadSumNum > PageSize * PageIdx) //开始加载上传的头像
             {
                 // Example: 20 uploads on page 2 gives temp 20-16=4. That is a "sum" page with
@@ -74,7 +73,7 @@ namespace Bll
                     HeadType = "sum";
                     sysHeadFirstNum = 0;
 
-                    sysHeadTotalNum = (PageSize - temp) < 0 ? 0 : (PageSize - temp);
+                    sysHeadTotalNum = (PageSize - temp) < SysHeadSumNum ? (PageSize - temp) : SysHeadSumNum;
                 }
 
             }
@@ -82,9 +81,9 @@ namespace Bll
             {
                 HeadType = "system";
                 // Example: 20 uploads on page 3 gives a system start of 24-20=4. The count is
-                // PageSize or SysHeadSumNum, whichever is smaller, whatever the start is.
+                // PageSize or the system avatars left after the start, whichever is smaller.
                 sysHeadFirstNum = PageSize * PageIdx - UploadHeadSumNum;
-                sysHeadTotalNum = SysHeadSumNum >= PageSize ? PageSize : SysHeadSumNum;
+                sysHeadTotalNum = SysHeadSumNum - sysHeadFirstNum >= PageSize ? PageSize : SysHeadSumNum - sysHeadFirstNum;
             }
         }
     }

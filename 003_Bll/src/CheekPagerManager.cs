@@ -86,16 +86,16 @@ namespace Bll
         /// </summary>
         public void SetingCheekPagerParameter()
         {
-                // Clamp below zero first, then above the last page, so an index past the end lands
-                // on the last page. With PageIdx 3 and PageCount 3, the index becomes 2.
-                CheekPagerManager.PageIdx = CheekPagerManager.PageIdx < 0 ? 0 : CheekPagerManager.PageIdx;
+                // Clamp above the last page first, then below zero, so an index past the end lands
+                // on the last page (PageIdx 3 with PageCount 3 becomes 2) and an empty list gives 0.
                 CheekPagerManager.PageIdx = CheekPagerManager.PageIdx > CheekPagerManager.PageCount - 1 ? CheekPagerManager.PageCount - 1 : CheekPagerManager.PageIdx;
+                CheekPagerManager.PageIdx = CheekPagerManager.PageIdx < 0 ? 0 : CheekPagerManager.PageIdx;
                 // This is the offset of the first item on the page. On page 2 with 15 items per
                 // page, FirstNum is 30.
                 CheekPagerManager.FirstNum = CheekPagerManager.PageSize * CheekPagerManager.PageIdx;
-                // TotalNum is the smaller of PageSumCount and 15, whatever the page. A
-                // PageSumCount of 40 gives 15, and 7 gives 7.
-                CheekPagerManager.TotalNum = CheekPagerManager.PageSumCount >= CheekPagerManager.PageSize ? CheekPagerManager.PageSize : CheekPagerManager.PageSumCount;
+                // TotalNum is the smaller of the items left from FirstNum and 15. A PageSumCount
+                // of 40 gives 15 on page 0 and 10 on page 2, and 7 gives 7.
+                CheekPagerManager.TotalNum = CheekPagerManager.PageSumCount - CheekPagerManager.FirstNum >= CheekPagerManager.PageSize ? CheekPagerManager.PageSize : CheekPagerManager.PageSumCount - CheekPagerManager.FirstNum;
         }
     }
 }

@@ -40,9 +40,12 @@ namespace Bll
                 string MailBody = content;
                 oMail.Body = MailBody;
 
-                SmtpClient smtp = new SmtpClient(MailServer);
-                smtp.Credentials = new NetworkCredential(userID, userPassWord);
-                smtp.Send(oMail);
+                using (oMail)
+                using (SmtpClient smtp = new SmtpClient(MailServer))
+                {
+                    smtp.Credentials = new NetworkCredential(userID, userPassWord);
+                    smtp.Send(oMail);
+                }
                 return true;
             }
             catch (Exception)
@@ -338,7 +341,7 @@ namespace Bll
                 cs.Write(inputByteArray, 0, inputByteArray.Length);
                 cs.FlushFinalBlock();
 
-                fs = File.OpenWrite(savePath);
+                fs = File.Create(savePath);
                 foreach (var b in ms.ToArray())
                 {
                     fs.WriteByte(b);
@@ -347,11 +350,12 @@ namespace Bll
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
             finally
             {
                 fs.Close();
-                cs.Close();
+                if (cs != null) cs.Close();
                 ms.Close();
             }
         }
@@ -377,7 +381,7 @@ namespace Bll
                 cs.Write(inputByteArray, 0, inputByteArray.Length);
                 cs.FlushFinalBlock();
 
-                fs = File.OpenWrite(savePath);
+                fs = File.Create(savePath);
                 foreach (var b in ms.ToArray())
                 {
                     fs.WriteByte(b);
@@ -386,11 +390,12 @@ namespace Bll
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
             finally
             {
                 fs.Close();
-                cs.Close();
+                if (cs != null) cs.Close();
                 ms.Close();
             }
         }

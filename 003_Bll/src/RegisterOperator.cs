@@ -96,8 +96,8 @@ namespace Bll
         }
 
         /// <summary>
-        /// Returns the subkey and creates it if it does not exist. CreateSubKey's own handle is not
-        /// used; the key is opened again with the requested access.
+        /// Returns the subkey and creates it if it does not exist. CreateSubKey's own handle is
+        /// closed; the key is opened again with the requested access.
         /// </summary>
         private static RegistryKey openKey(RegistryKey parentKey, string key,
              bool canWrite)
@@ -108,13 +108,13 @@ namespace Bll
                 aKey = aKey = parentKey.OpenSubKey(key, canWrite);
                 if (aKey == null)
                 {
-                    parentKey.CreateSubKey(key);
+                    parentKey.CreateSubKey(key).Close();
                     aKey = parentKey.OpenSubKey(key, canWrite);
                 }
             }
             catch (Exception)
             {
-                parentKey.CreateSubKey(key);
+                parentKey.CreateSubKey(key).Close();
                 aKey = parentKey.OpenSubKey(key, canWrite);
             }
             return aKey;

@@ -232,11 +232,14 @@ namespace Bll
                 string URL = "http://www.ip138.com/ip2city.asp";
                 System.Uri geturi = new Uri(URL);
                 System.Net.WebRequest wr = System.Net.WebRequest.Create(geturi);
-                System.IO.Stream s = wr.GetResponse().GetResponseStream();
+                string all;
+                using (System.Net.WebResponse response = wr.GetResponse())
+                using (System.IO.Stream s = response.GetResponseStream())
                 // Encoding.Default is the machine's ANSI code page, not UTF-8.
-                System.IO.StreamReader sr = new System.IO.StreamReader(s, System.Text.Encoding.Default);
-
-                string all = sr.ReadToEnd(); //读取网站的数据
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(s, System.Text.Encoding.Default))
+                {
+                    all = sr.ReadToEnd(); //读取网站的数据
+                }
 
                 int start = all.IndexOf("[") + 1;
                 string tempresult = all.Substring(start, 15);
