@@ -23,7 +23,17 @@ namespace Tests
             string user = new Random().Next(100000, 999999).ToString();
             byte[] sent;
             uploaded = Enumerable.Range(0, uploads).Select(n => ServerTests.Upload("SimsTalk_PC_" + user, ServerTests.Photo(Color.FromArgb(40 * n, 90, 200)), out sent)).Reverse().ToArray();
-            return MainWindow(user);
+            ProgramDriver app = MainWindow(user);
+            // Mono posts every SynchronizationContext callback (a list slot's finished download) to
+            // one control made on the first UI thread: give this UI thread its own, as the only UI
+            // thread of a process has
+            app.Ui(() =>
+            {
+                Control marshal = new Control();
+                marshal.CreateControl();
+                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, marshal);
+            });
+            return app;
         }
 
         private static AvatarForm OpenAvatars(ProgramDriver app)
@@ -60,7 +70,17 @@ namespace Tests
                 Assert.DoesNotContain(Forms(), f => f is AvatarForm && f.Visible);
                 Program.GetProperty("isNetwork").SetValue(null, true);
 
-                AvatarForm avatars = OpenAvatars(app);
+                // the load thread leaves the slots to the UI thread, as .NET checks in a debugger
+                Control.CheckForIllegalCrossThreadCalls = true;
+                AvatarForm avatars;
+                try
+                {
+                    avatars = OpenAvatars(app);
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = false;
+                }
                 Assert.Equal("1/2", Pager(avatars));
                 string[] first = Ids(avatars);
                 Assert.Equal(uploaded, first.Take(3));
@@ -132,12 +152,29 @@ namespace Tests
             string[] uploaded;
             using (ProgramDriver app = MainWindowOf(0, out uploaded))
             {
+                // a frame the camera cannot hand out closes the camera with a message
+                File.WriteAllText(picture, "no picture");
                 AvatarForm avatars = OpenAvatars(app);
                 app.Call(avatars, "picCreateAvatar_Click", null, Left);
                 SelectPictureForm select = WaitFor(() => Forms().OfType<SelectPictureForm>().FirstOrDefault(f => f.Visible));
                 app.Call(select, "btnShootPicture_Click", null, EventArgs.Empty);
                 PhotoGarph camera = WaitFor(() => Forms().OfType<PhotoGarph>().FirstOrDefault(f => f.Visible));
-                PictureBox shoot = (PictureBox)Get(camera, "picGarph"), ok = (PictureBox)Get(camera, "picOK");
+                PictureBox shoot = (PictureBox)Get(camera, "picGarph");
+                WaitFor(() => shoot.Enabled);
+                app.Call(camera, "picGarph_Click", shoot, Left);
+                Assert.Equal("服务器繁忙!重新启动使用会更流畅!", app.Message());
+                WaitFor(() => camera.IsDisposed);
+                app.Idle(3, 4, 17);
+                using (Bitmap photo = ServerTests.Photo(Color.SteelBlue))
+                    photo.Save(picture, ImageFormat.Png);
+
+                avatars = OpenAvatars(app);
+                app.Call(avatars, "picCreateAvatar_Click", null, Left);
+                select = WaitFor(() => Forms().OfType<SelectPictureForm>().FirstOrDefault(f => f.Visible));
+                app.Call(select, "btnShootPicture_Click", null, EventArgs.Empty);
+                camera = WaitFor(() => Forms().OfType<PhotoGarph>().FirstOrDefault(f => f.Visible && !f.IsDisposed));
+                shoot = (PictureBox)Get(camera, "picGarph");
+                PictureBox ok = (PictureBox)Get(camera, "picOK");
                 WaitFor(() => shoot.Enabled);
                 app.Call(camera, "picGarph_Click", shoot, Left);
                 WaitFor(() => ok.Enabled);
@@ -205,6 +242,17 @@ namespace Tests
                 app.FileToOpen = good;
                 app.Call(select, "btnLocalPicture_Click", null, EventArgs.Empty);
                 Assert.Equal(new Size(120, 100), ((PictureBox)Get(select, "pbShowPicture")).Image.Size);
+
+                // the network goes while the photo is uploaded
+                app.Call(select, "picOK_Click", null, EventArgs.Empty);
+                AdjustmentPictureForm adjust = WaitFor(() => Forms().OfType<AdjustmentPictureForm>().FirstOrDefault(f => f.Visible));
+                app.Call(adjust, "btnConfirm_Click", null, EventArgs.Empty);
+                app.Call(adjust, "btnMale_Click", null, EventArgs.Empty);
+                ((System.Threading.Timer)Get(app.Index, "checkNetworkTimer")).Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+                app.Call(adjust, "btnConfirm2_Click", null, EventArgs.Empty);
+                Program.GetProperty("isNetwork").SetValue(null, false);
+                Assert.StartsWith("您的网络未连接", app.Message());
+                Assert.True(adjust.IsDisposed);
             }
         }
 

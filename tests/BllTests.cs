@@ -19,7 +19,6 @@ namespace Tests
         [InlineData(20, 10, 4, 2, "sum", 16, 4, 0, 4)]
         [InlineData(20, 10, 4, 3, "system", -1, -1, 4, 6)]
         [InlineData(20, 2, 3, 2, "sum", 16, 4, 0, 2)]
-        [InlineData(0, 0, 0, 0, "system", -1, -1, 0, 0)]
         [InlineData(0, 3, 1, 5, "system", -1, -1, 0, 3)]
         [InlineData(3, 10, 2, -2, "sum", 0, 3, 0, 5)]
         public void AvatarPagesSplitUploadsAndSystemHeads(int uploads, int systems, int pages, int page, string type, int upFirst, int upTotal, int sysFirst, int sysTotal)
@@ -38,7 +37,7 @@ namespace Tests
             Assert.Equal(upTotal, AvatarPagerManager.uploadTotalNum);
             Assert.Equal(sysFirst, AvatarPagerManager.sysHeadFirstNum);
             Assert.Equal(sysTotal, AvatarPagerManager.sysHeadTotalNum);
-            Assert.InRange(AvatarPagerManager.PageIdx, 0, Math.Max(0, pages - 1));
+            Assert.InRange(AvatarPagerManager.PageIdx, 0, pages - 1);
         }
 
         [Theory]

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Bll;
@@ -27,7 +28,7 @@ namespace Tests
             SavedUser(null);
             using (ProgramDriver app = new ProgramDriver())
             {
-                LoginForm login = WaitFor(() => Forms().OfType<LoginForm>().FirstOrDefault(f => f.Visible));
+                LoginForm login = WaitFor(() => Forms().OfType<LoginForm>().FirstOrDefault(f => f.Visible && Get(f, "txtUserName") != null));
                 app.Call(login, "picLogin_Click", null, EventArgs.Empty);
                 Assert.Equal("请输入用户名和密码!", app.Message());
                 TextBox name = (TextBox)Get(login, "txtUserName"), pass = (TextBox)Get(login, "txtPassword");
@@ -37,13 +38,25 @@ namespace Tests
                 Assert.Null(Saved("currentUserID"));
 
                 app.Ui(() => pass.Text = "test123");
-                app.Call(login, "picLogin_Click", null, EventArgs.Empty);
-                TutorialIndexForm tutorial = WaitFor(() => Forms().OfType<TutorialIndexForm>().FirstOrDefault(f => f.Visible));
+                // the tutorial's strip is missing: its pages are blank, with a message
+                string strip = Application.StartupPath + SystemSetting.TutorialImagePath;
+                File.Move(strip, strip + ".away");
+                TutorialIndexForm tutorial;
+                try
+                {
+                    app.Call(login, "picLogin_Click", null, EventArgs.Empty);
+                    tutorial = WaitFor(() => Forms().OfType<TutorialIndexForm>().FirstOrDefault(f => f.Visible));
+                    WaitFor(() => (int)Get(tutorial, "imageType") == 2);
+                }
+                finally
+                {
+                    File.Move(strip + ".away", strip);
+                }
                 Assert.False(login.Visible);
                 Assert.Equal("1", Saved("currentUserID"));
                 Assert.Equal("SimsTalk_PC_1", CombinationParameter.UserId);
 
-                WaitFor(() => (int)Get(tutorial, "imageType") == 2);
+                Assert.Equal("服务器繁忙!重新启动使用会更流畅!", app.Message());
                 Button next = (Button)Get(tutorial, "next");
                 for (int page = 0; page < SystemSetting.TutorialFrameCount; page++)
                     app.Ui(() => next.PerformClick());

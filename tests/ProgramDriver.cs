@@ -116,12 +116,18 @@ namespace Tests
 
         public void Ui(Action action)
         {
-            AnyForm().Invoke(action);
+            Ui<object>(() => { action(); return null; });
         }
 
         public T Ui<T>(Func<T> func)
         {
-            return (T)AnyForm().Invoke(func);
+            // bounded, so a program that stopped answering fails the test instead of hanging it
+            Form form = AnyForm();
+            if (!form.InvokeRequired)
+                return func();
+            IAsyncResult call = form.BeginInvoke(func);
+            Assert.True(call.AsyncWaitHandle.WaitOne(60000), "the program's UI thread does not answer");
+            return (T)form.EndInvoke(call);
         }
 
         /// <summary>Calls a handler or method of a window on the UI thread.</summary>

@@ -878,7 +878,7 @@ namespace PCMainForms
                 System.Drawing.Imaging.EncoderParameter encoderParam = new System.Drawing.Imaging.EncoderParameter(encoder, 80L);
                 encoderParams.Param[0] = encoderParam;
                 tempBitmap.Save(ms, codecInfo, encoderParams);
-                imageBase64 = Convert.ToBase64String(ms.GetBuffer());
+                imageBase64 = Convert.ToBase64String(ms.ToArray());
                 tempBitmap.Dispose();
                 tempBitmap = null;
                 // oCreateImage is the same object as resultBitmap, so this disposes the crop
@@ -894,11 +894,10 @@ namespace PCMainForms
                 encoderParam.Dispose();
                 encoderParam = null;
                 // The network flag is checked again after encoding, because it can change while
-                // this thread runs.
+                // this thread runs. The windows are closed on the UI thread.
                 if (Program.isNetwork == false)
                 {
-                    CloseFrom();
-                    Program.ErrorCach(5);
+                    BeginInvoke(new MethodInvoker(delegate { CloseFrom(); Program.ErrorCach(5); }));
                     return;
                 }
                 webAdapterService = webAdapterService == null ? new WebAdapterService() : webAdapterService;
@@ -998,8 +997,7 @@ namespace PCMainForms
                     }
                     if (Program.isNetwork == false)
                     {
-                        CloseFrom();
-                        Program.ErrorCach(5);
+                        BeginInvoke(new MethodInvoker(delegate { CloseFrom(); Program.ErrorCach(5); }));
                         return;
                     }
                     xmlDoc = webAdapterService.FileExistsInterface(xmlJson);
@@ -1624,6 +1622,12 @@ namespace PCMainForms
             {
                 MessageBox.Show("照片不符合要求,选择标准正面照效果会更好~");
                 Console.WriteLine(ex.Message);
+                // A crop that could not be drawn is dropped, so btnConfirm2_Click refuses it.
+                if (resultBitmap != null)
+                {
+                    resultBitmap.Dispose();
+                    resultBitmap = null;
+                }
                 return;
             }
             finally
@@ -1948,9 +1952,10 @@ namespace PCMainForms
         }
         private void TurnRight()
         {
-            // The check comes before the increment, so angle_turn can reach 91 here and -91 in
-            // TurnLeft. Each tick turns one degree.
-            if (angle_turn > 90)
+            // The check comes before the increment, so angle_turn stops at 89 here and -89 in
+            // TurnLeft: GetNewCenter divides by the cosine, which is 0 at ±90. Each tick turns one
+            // degree.
+            if (angle_turn >= 89)
                 return;
             try
             {
@@ -2008,7 +2013,7 @@ namespace PCMainForms
         }
         private void TurnLeft()
         {
-            if (-angle_turn > 90)
+            if (-angle_turn >= 89)
                 return;
             try
             {
@@ -2184,6 +2189,8 @@ namespace PCMainForms
             if (imgSizeTimer != null)
                 imgSizeTimer.Stop();
             cnt = 0;
+            // Turning changes the picture's bounding box, so the drag limits are recomputed.
+            SetPictureBoundary(showSize);
             if (Program.indexFormInfo != null)
                 Program.indexFormInfo.lastManagerTime = DateTime.Now;
         }
@@ -2221,6 +2228,7 @@ namespace PCMainForms
             if (imgSizeTimer != null)
                 imgSizeTimer.Stop();
             cnt = 0;
+            SetPictureBoundary(showSize);
             if (Program.indexFormInfo != null)
                 Program.indexFormInfo.lastManagerTime = DateTime.Now;
         }

@@ -235,8 +235,11 @@ namespace PCMainForms
                                 }
                             }
                         }
+                        flashPlayer.Close();
                     }
+                    macromedia.Close();
                 }
+                software.Close();
 
                 if (!flag)
                 {
@@ -476,18 +479,26 @@ namespace PCMainForms
             {
                 this.palettePlayService = this.palettePlayService == null ? new PalettePlayService() : this.palettePlayService;
                 // The count must be loaded first, because LoadAvatarList uses PageSumCount and
-                // PageCount to decide between cache and server.
+                // PageCount to decide between cache and server. The list fills the slots and may
+                // show a message, so it runs on the UI thread, as it does when paging.
                 LoadAvatarCount();//头像数量
-                LoadAvatarList();//头像列表
+                this.Invoke(new MethodInvoker(LoadAvatarList));//头像列表
+            }
+            catch (ThreadAbortException)
+            {
+                // Closing the form aborts this thread; that is no failure.
             }
             catch (Exception ex)
             {
                 StatisticsData.CrashData("加载头像[函数:LoadAvatar_AvatarForm]:", ex.Message);
                 Console.WriteLine(ex.Message);
-                Program.ErrorCach(3);
-                // Any failure while loading closes both this form and its overlay.
-                this.controlForm.Close();
-                this.Close();
+                // Any failure while loading closes both this form and its overlay, on the UI thread.
+                this.BeginInvoke(new MethodInvoker(delegate
+                {
+                    Program.ErrorCach(3);
+                    if (this.controlForm != null) this.controlForm.Close();
+                    this.Close();
+                }));
             }
         }
         private void LoadControl()

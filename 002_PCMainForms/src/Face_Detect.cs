@@ -12,8 +12,9 @@ namespace PCMainForms
         {
 
             // Copies the image into a new Bitmap and passes its GDI bitmap handle, which the
-            // native call receives by value.
-            IntPtr ip1 = (new Bitmap(sourceImg)).GetHbitmap();
+            // native call receives by value. Both are released after the call.
+            Bitmap copy = new Bitmap(sourceImg);
+            IntPtr ip1 = copy.GetHbitmap();
 
             Result result1 = new Result();
 
@@ -40,6 +41,8 @@ namespace PCMainForms
             result1 = (Result)cRet;
             // The library is unloaded after each call, so every call loads it again.
             dllManager.UnLoadDll();
+            Win32.DeleteObject(ip1);
+            copy.Dispose();
 
 
 

@@ -252,6 +252,7 @@ namespace PCMainForms
             if (e.X > 258 && e.X < 299 && e.Y > 177 && e.Y < 187)    //当光标到达关闭区域式
             {
                 sysMessForm.Cursor = Cursors.Hand;   //使画笔变为小手的形状
+                sysMessForm.Click -= new EventHandler(sysMenuForm_Click);//only one handler however often the mouse moves here
                 sysMessForm.Click += new EventHandler(sysMenuForm_Click);//添加鼠标事件
             }
             else
@@ -419,13 +420,16 @@ namespace PCMainForms
                     }
                     catch (Exception ex)
                     {
+                        // Reported as a timeout, so the waiting clip ends.
+                        isTimeout = true;
+                        combinationPath = "2000";
                         StatisticsData.CrashData("添加任务[函数:CombinationThreadStart_IndexForm]:", ex.Message);
                         Console.WriteLine(ex.Message);
                         return;
                     }
                     // Success needs code 1000 and a non-blank sentenceId. Anything else is turned
                     // into an exception so the catch below chooses what happens next.
-                    if (xmlReturn != null && xmlReturn.SelectSingleNode("response") != null && xmlReturn.SelectSingleNode("response").SelectSingleNode("code").InnerText == "1000")
+                    if (xmlReturn != null && xmlReturn.SelectSingleNode("response") != null && xmlReturn.SelectSingleNode("response").SelectSingleNode("code") != null && xmlReturn.SelectSingleNode("response").SelectSingleNode("code").InnerText == "1000")
                     {
                         sentenceId = xmlReturn.SelectSingleNode("response").SelectSingleNode("sentenceId") == null ? "" : xmlReturn.SelectSingleNode("response").SelectSingleNode("sentenceId").InnerText;
                         if (string.IsNullOrEmpty(sentenceId.Trim()))
@@ -437,7 +441,7 @@ namespace PCMainForms
                     {
                         // When there is no reply or no message node, the text thrown is exactly
                         // "发送合成请求失败()", and the catch matches that text.
-                        string message = xmlReturn == null || xmlReturn.SelectSingleNode("response").SelectSingleNode("message") == null ? "" : xmlReturn.SelectSingleNode("response").SelectSingleNode("message").InnerText;
+                        string message = xmlReturn == null || xmlReturn.SelectSingleNode("response/message") == null ? "" : xmlReturn.SelectSingleNode("response/message").InnerText;
                         throw new Exception("发送合成请求失败(" + message + ")");
                     }
                 }
@@ -1792,7 +1796,7 @@ namespace PCMainForms
         /// </summary>
         private void CopyImage()
         {
-            if (!string.IsNullOrEmpty(combPathWatermark))//把图片复制到图片粘帖板上
+            if (!string.IsNullOrEmpty(combPathWatermark) && combImageWatermark == null)//把图片复制到图片粘帖板上 (downloaded once for each picture)
             {
                 offLinePhoto = offLinePhoto == null ? new OffLinePhoto(Application.StartupPath) : offLinePhoto;
                 combImageWatermark = CombinationBll.GetImageByWebPath(combPathWatermark);
@@ -2230,11 +2234,17 @@ namespace PCMainForms
                         img.Dispose();
                         img = null;
                     }
-                    img = Image.FromStream(memoryStream);
+                    // A copy, because an image read from a stream needs that stream for its whole life.
+                    using (Image loaded = Image.FromStream(memoryStream))
+                        img = new Bitmap(loaded);
                 }
+                else
+                    img = null;
             }
             catch (Exception ex)
             {
+                // A strip that cannot be read gives null, not the previous, disposed strip.
+                img = null;
                 Console.WriteLine(ex.Message);
                 StatisticsData.CrashData("图片解密[函数:GetImageDecryptPath_IndexForm]:", ex.Message);
                 Program.ErrorCach(3);
@@ -2751,7 +2761,7 @@ namespace PCMainForms
                     {
                         throw new Exception("合成失败");
                     }
-                    if (picBox.Tag != null || Convert.ToString(picBox.Tag) != "OK")
+                    if (picBox.Tag == null || Convert.ToString(picBox.Tag) != "OK")
                         picForm.Show(this);
                     else
                         picForm.Visible = true;

@@ -114,7 +114,9 @@ namespace PCMainForms
                 // The screen's gamma ramp is read here, in finally, so it is captured even when
                 // loading fails. Every path that brightens the screen restores this saved ramp
                 // afterwards.
-                GetDeviceGammaRamp(GetDC(IntPtr.Zero), ref originRamp);
+                IntPtr hDC = GetDC(IntPtr.Zero);
+                GetDeviceGammaRamp(hDC, ref originRamp);
+                Win32.ReleaseDC(IntPtr.Zero, hDC);
             }
             if (Program.indexFormInfo != null)
             {
@@ -150,6 +152,7 @@ namespace PCMainForms
 
             IntPtr hDC = GetDC(IntPtr.Zero);
             SetDeviceGammaRamp(hDC, ref ramp);//修改系统 LUT
+            Win32.ReleaseDC(IntPtr.Zero, hDC);
 
         }
         #region 线程开启
@@ -266,6 +269,7 @@ namespace PCMainForms
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                dllManager.UnLoadDll();
                 return false;
             }
             if (string.IsNullOrEmpty(ids))
@@ -302,6 +306,8 @@ namespace PCMainForms
                     // That bitmap becomes the preview and the image later passed on by the OK
                     // button.
                     Bitmap bm = Image.FromHbitmap(result);
+                    // FromHbitmap copies the picture, so the handle is deleted at once.
+                    Win32.DeleteObject(result);
                     image = bm;
                     pnlPhone.Visible = false;
                     picDisplay.Image = image;
@@ -315,7 +321,9 @@ namespace PCMainForms
                 // An exception here comes between SetGamma and the restore in the tick handler.
                 // The original ramp has to be written back at this point, or the screen stays
                 // brightened after the form closes.
-                SetDeviceGammaRamp(GetDC(IntPtr.Zero), ref originRamp);
+                IntPtr hDC = GetDC(IntPtr.Zero);
+                SetDeviceGammaRamp(hDC, ref originRamp);
+                Win32.ReleaseDC(IntPtr.Zero, hDC);
                 StatisticsData.CrashData("拍照[函数:PaiZhao_PhotoGarphForm]:", e.Message);
                 Console.WriteLine(e.Message);
                 Close();
@@ -406,8 +414,11 @@ namespace PCMainForms
                     // Blocks the UI thread so the brightened ramp stays on screen for about 100 ms
                     // before it is put back.
                     Thread.Sleep(100);
-                    SetDeviceGammaRamp(GetDC(IntPtr.Zero), ref originRamp);
-                    transphoto.Hide();
+                    IntPtr hDC = GetDC(IntPtr.Zero);
+                    SetDeviceGammaRamp(hDC, ref originRamp);
+                    Win32.ReleaseDC(IntPtr.Zero, hDC);
+                    // A failed capture has closed the form, and transphoto with it.
+                    if (transphoto != null) transphoto.Hide();
                 }
                 i--;
             }

@@ -203,8 +203,14 @@ namespace PCMainForms
                     Bll.CheekPagerManager.SelectCheekID = id;
                 }
                 PicMouseClick(id);
-                // The chosen outline replaces the transparent layer on the frame over the photo.
-                transKuangForm.SetBits(new Bitmap(Bll.CombinationBll.GetImageByWebPath(Bll.CheekPagerManager.SelectCheekPath)));
+                // The chosen outline replaces the transparent layer on the frame over the photo;
+                // an outline that cannot be fetched leaves the frame as it is.
+                Image outline = Bll.CombinationBll.GetImageByWebPath(Bll.CheekPagerManager.SelectCheekPath);
+                if (outline != null)
+                {
+                    transKuangForm.SetBits(new Bitmap(outline));
+                    outline.Dispose();
+                }
                 //手动动作记时
                 if (Program.indexFormInfo != null) Program.indexFormInfo.lastManagerTime = DateTime.Now;
             }
@@ -329,8 +335,9 @@ namespace PCMainForms
                 if (graphics != null)
                     ((IDisposable)graphics).Dispose();
             }
+            // The photo box keeps showing the copy, as the original is disposed.
+            picPhoto.Image = bitmap1;
             img.Dispose();
-            bitmap1.Dispose();
             if (Program.indexFormInfo != null)
             {
                 Program.indexFormInfo.SettingForm(2, false);
@@ -575,7 +582,7 @@ namespace PCMainForms
             Image img = resultBitmap;
             MemoryStream memoryStream = new MemoryStream();
             img.Save(memoryStream, ImageFormat.Png);
-            imageBase64 = Convert.ToBase64String(memoryStream.GetBuffer());
+            imageBase64 = Convert.ToBase64String(memoryStream.ToArray());
             // img is the same object as resultBitmap, so after this the field still refers to a
             // disposed image.
             img.Dispose(); img = null;
@@ -967,19 +974,24 @@ namespace PCMainForms
         {
             // Any exception from either request ends here and closes both windows. That includes a
             // missing maleTotal or femaleTotal node, which makes SelectSingleNode return null.
+            // The list fills the slots and may show a message, so it runs on the UI thread, as it
+            // does when paging; the windows are closed there too.
             try
             {
                 LoadCheekCount();
-                LoadCheekList();
+                this.Invoke(new MethodInvoker(LoadCheekList));
             }
             catch (Exception ex)
             {
                 PCMainForms.StatisticsData.CrashData("加载脸型[函数:LoadCheek_SelectCheekForm]:", ex.Message);
                 Console.WriteLine(ex.Message);
-                Program.ErrorCach(3);
-                this.controlForm.Close();
+                this.BeginInvoke(new MethodInvoker(delegate
+                {
+                    Program.ErrorCach(3);
+                    this.controlForm.Close();
 
-                this.Close();
+                    this.Close();
+                }));
             }
         }
         private void LoadCheekCount()
@@ -1109,6 +1121,8 @@ namespace PCMainForms
                     // Scaled to 28x28 and centred in the 32x32 slot, leaving a 2 px margin where
                     // the background frame shows.
                     Bitmap bmp = new Bitmap(img, 28, 28);
+                    img.Dispose();
+                    if (pic.Image != null) pic.Image.Dispose();
                     pic.Image = bmp;
                     pic.Tag = id;
                     if (!pic.Visible)

@@ -392,6 +392,9 @@ namespace PCMainForms
             // A null image is ignored and the current preview stays.
             if (garphImg != null)
             {
+                // The picture shown before, such as a chosen file, is released.
+                if (showPicture != null && showPicture != garphImg)
+                    showPicture.Dispose();
                 pbShowPicture.Image = garphImg;
                 // The preview and showPicture now hold the same image, which this form disposes on
                 // return or close.

@@ -42,6 +42,7 @@ namespace PCMainForms
         void lbl_MouseLeave(object sender, EventArgs e)
         {
             Label lbl = (Label)sender;
+            if (lbl.Image != null) lbl.Image.Dispose();
             lbl.Image = null;
             lbl.ForeColor = ColorTranslator.FromHtml("#e61982");
         }
@@ -302,7 +303,8 @@ namespace PCMainForms
             controlForm.Hide();
             this.Hide();
             Program.DicChildFormClear();
-            Program.indexFormInfo.lastManagerTime = DateTime.Now;
+            if (Program.indexFormInfo != null)
+                Program.indexFormInfo.lastManagerTime = DateTime.Now;
         }
 
         void lblReport_MouseClick(object sender, MouseEventArgs e)

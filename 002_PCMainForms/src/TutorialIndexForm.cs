@@ -112,8 +112,8 @@ namespace PCMainForms
         /// <param name="e"></param>
         private void pre_click(object sender, EventArgs e)
         {
-            //教程
-            if (frame > 0)
+            //教程 (the buttons step the tutorial stage only)
+            if (imageType == 2 && frame > 0)
             {
                 frame--;
                 frameCount = Bll.SystemSetting.TutorialFrameCount;
@@ -130,7 +130,9 @@ namespace PCMainForms
         /// <param name="e"></param>
         private void next_click(object sender, EventArgs e)
         {
-            //教程
+            //教程 (the buttons step the tutorial stage only)
+            if (imageType != 2)
+                return;
             if (frame < frameCount - 1)
             {
                 frame++;
@@ -189,8 +191,9 @@ namespace PCMainForms
                     frameWidth = Bll.SystemSetting.TutorialFrameWidth;
                     frameHeight = Bll.SystemSetting.TutorialFrameHeight;
                     isLoop = Bll.SystemSetting.TutorialIsLoop;
-                    // The tutorial stage does not enable the timer itself. It shows frame 0 and is
-                    // then stepped with the buttons.
+                    // The tutorial stage stops the timer, which a looping character stage leaves
+                    // running. It shows frame 0 and is then stepped with the buttons.
+                    this.timerSpeed.Enabled = false;
                     CurrentFrameImage();
                     break;
             }
@@ -217,17 +220,23 @@ namespace PCMainForms
                     {
                         mems = new System.IO.MemoryStream(data);
                         // The loaded strip is also kept in img and is disposed on the next load,
-                        // so each load replaces the previous strip.
+                        // so each load replaces the previous strip. It is a copy, because an image
+                        // read from a stream needs that stream for its whole life.
                         if (img != null)
                         {
                             img.Dispose();
                             img = null;
                         }
-                        img = Image.FromStream(mems);
+                        using (Image loaded = Image.FromStream(mems))
+                            img = new Bitmap(loaded);
                     }
+                    else
+                        img = null;
             }
             catch (Exception ex)
             {
+                // A strip that cannot be read gives null, not the previous, disposed strip.
+                img = null;
                 System.Console.WriteLine(ex.Message);
                 StatisticsData.CrashData("图片解密[函数:GetImageDecryptPath_IndexForm]:", ex.Message);
                 Program.ErrorCach(3);
@@ -476,11 +485,12 @@ namespace PCMainForms
             {
                 // Frames sit side by side in one strip, and frame n starts at x = frameWidth * n.
                 // With width 200, frame 3 reads x 600 to 799. The target is the same size, so it
-                // copies 1:1.
-                g2.DrawImage(FullImage,
-                            new Rectangle(0, 0, bm2.Width, bm2.Height),
-                            new Rectangle(frameWidth * frame, 0, frameWidth, frameHeight),
-                            GraphicsUnit.Pixel);
+                // copies 1:1. A strip that could not be loaded leaves the frame blank.
+                if (FullImage != null)
+                    g2.DrawImage(FullImage,
+                                new Rectangle(0, 0, bm2.Width, bm2.Height),
+                                new Rectangle(frameWidth * frame, 0, frameWidth, frameHeight),
+                                GraphicsUnit.Pixel);
             }
             SetBits(bm2);
         }
