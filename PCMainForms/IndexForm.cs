@@ -36,11 +36,11 @@ namespace PCMainForms
         private string tishi = "";
         public SysPrompt sp = new SysPrompt();
         public static NewDetailManager newDetail = null;//文字显示程序
-        private static int state = -1;//网络检测轮次
+        private static int networkCheckIndex = -1;//网络检测轮次
         /// <summary>
         /// Starts all true, so the app counts as online until three checks have failed.
         /// </summary>
-        private static bool[] flag = new bool[] { true, true, true };//最近三次网络检测结果
+        private static bool[] networkCheckResults = new bool[] { true, true, true };//最近三次网络检测结果
         private NewDetailManager newDetailManager;//文字显示程序,不知道为什么，如果静态，刚开始会比较清晰，过一段时间会变模糊
         private MessageInfoWebService messageInfoWebService;//系统消息对象
         private TransKuangForm messForm;//提示信息层
@@ -1735,14 +1735,14 @@ namespace PCMainForms
                 newDetail.SetTxtList();
             }
             //检查网络可用性
-            if (state < 2) state++;
-            else state = 0;
-            flag[state] = Common.CheckNetwork(WebServiceUrl.PingIP);
-            // This equals flag[0] || flag[1] || flag[2]. One success among the last three checks
-            // keeps Program.isNetwork true, so it turns false only after three failures in a row,
-            // about 9 s. Results true, false, false still count as online until the true slot is
-            // overwritten.
-            Program.isNetwork = (flag[0] || flag[1]) ? true : flag[2];
+            if (networkCheckIndex < 2) networkCheckIndex++;
+            else networkCheckIndex = 0;
+            networkCheckResults[networkCheckIndex] = Common.CheckNetwork(WebServiceUrl.PingIP);
+            // This equals networkCheckResults[0] || networkCheckResults[1] || networkCheckResults[2].
+            // One success among the last three checks keeps Program.isNetwork true, so it turns
+            // false only after three failures in a row, about 9 s. Results true, false, false still
+            // count as online until the true slot is overwritten.
+            Program.isNetwork = (networkCheckResults[0] || networkCheckResults[1]) ? true : networkCheckResults[2];
         }
         /// <summary>
         /// 停止Timers
