@@ -252,19 +252,19 @@ namespace PCMainForms
             if (e.X > 258 && e.X < 299 && e.Y > 177 && e.Y < 187)    //当光标到达关闭区域式
             {
                 sysMessForm.Cursor = Cursors.Hand;   //使画笔变为小手的形状
-                sysMessForm.Click -= new EventHandler(sysMenuForm_Click);//only one handler however often the mouse moves here
-                sysMessForm.Click += new EventHandler(sysMenuForm_Click);//添加鼠标事件
+                sysMessForm.Click -= new EventHandler(sysMessForm_Click);//only one handler however often the mouse moves here
+                sysMessForm.Click += new EventHandler(sysMessForm_Click);//添加鼠标事件
             }
             else
             {
                 sysMessForm.Cursor = Cursors.Default;//设置鼠标指针图像，恢复默认值
-                sysMessForm.Click -= new EventHandler(sysMenuForm_Click);//移除鼠标事件
+                sysMessForm.Click -= new EventHandler(sysMessForm_Click);//移除鼠标事件
             }
         }
         /// <summary>
         /// 隐藏系统消息窗口
         /// </summary>
-        private void sysMenuForm_Click(object sender, EventArgs e)
+        private void sysMessForm_Click(object sender, EventArgs e)
         {
             if (sysMessForm != null && !sysMessForm.IsDisposed)
                 sysMessForm.Visible = false;//隐藏消息窗口

@@ -121,7 +121,7 @@ namespace Tests
                 app.Call(app.Index, "MessManager");
                 bubble = (Form)Get(app.Index, "sysMessForm");
                 Assert.True(bubble.Visible);
-                app.Call(app.Index, "sysMenuForm_Click", bubble, EventArgs.Empty);
+                app.Call(app.Index, "sysMessForm_Click", bubble, EventArgs.Empty);
                 Assert.False(bubble.Visible);
                 app.Call(app.Index, "MessManager");
                 Assert.False(bubble.Visible);
