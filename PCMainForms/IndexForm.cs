@@ -2539,23 +2539,23 @@ namespace PCMainForms
             int newFormLeft = Cursor.Position.X - leftOffset;
             int newFormTop = Cursor.Position.Y - topOffset;
             //防剪切成屏幕
-            int minTop = s.Bounds.Left - textBoxToFormLeft2;
-            int minLeft = s.Bounds.Top - xiaoRenTouToFormTop2;
+            int minLeft = s.Bounds.Left - textBoxToFormLeft2;
+            int minTop = s.Bounds.Top - xiaoRenTouToFormTop2;
             ///窗体右边框坐标
-            int maxTop = s.Bounds.Right + openBoxToFormRight2 - this.Width;
+            int maxLeft = s.Bounds.Right + openBoxToFormRight2 - this.Width;
             ///窗体上边框坐标
-            int maxLeft = s.Bounds.Bottom - this.Height;
+            int maxTop = s.Bounds.Bottom - this.Height;
             // The limit on the nearer side is applied, which works as a clamp while min is below
             // max.
-            if (maxTop - newFormLeft < newFormLeft - minTop)
-                newLocation.X = newFormLeft < maxTop ? newFormLeft : maxTop;
+            if (maxLeft - newFormLeft < newFormLeft - minLeft)
+                newLocation.X = newFormLeft < maxLeft ? newFormLeft : maxLeft;
             else
-                newLocation.X = newFormLeft > minTop ? newFormLeft : minTop;
+                newLocation.X = newFormLeft > minLeft ? newFormLeft : minLeft;
             //防剪切成屏幕
-            if (maxLeft - newFormTop < newFormTop - minLeft)
-                newLocation.Y = newFormTop < maxLeft ? newFormTop : maxLeft;
+            if (maxTop - newFormTop < newFormTop - minTop)
+                newLocation.Y = newFormTop < maxTop ? newFormTop : maxTop;
             else
-                newLocation.Y = newFormTop > minLeft ? newFormTop : minLeft;
+                newLocation.Y = newFormTop > minTop ? newFormTop : minTop;
             Location = newLocation;
             ControlFormMove();
         }
