@@ -2406,9 +2406,9 @@ namespace PCMainForms
             get
             {
                 CreateParams cp = base.CreateParams;
-                // 0x80000 is WS_EX_LAYERED. UpdateLayeredWindow in SetBits works only on layered
-                // windows, so SetBits depends on this flag.
-                cp.ExStyle |= 0x80000;  //创建分层扩展窗体
+                // UpdateLayeredWindow in SetBits works only on layered windows, so SetBits
+                // depends on this flag.
+                cp.ExStyle |= Win32.WS_EX_LAYERED;  //创建分层扩展窗体
                 return cp;
             }
         }
