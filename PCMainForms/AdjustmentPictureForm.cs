@@ -136,15 +136,15 @@ namespace PCMainForms
                 // selection is kept so it can be restored before deleting.
                 oldBits = Win32.SelectObject(memDc, hBitmap);
 
-                // BlendOp 0 and AlphaFormat 1 are AC_SRC_OVER and AC_SRC_ALPHA: blend with each
-                // pixel's own alpha, while SourceConstantAlpha 255 adds no extra fading.
-                blendFunc.BlendOp = 0;
+                // AC_SRC_OVER with AC_SRC_ALPHA: blend with each pixel's own alpha, while
+                // SourceConstantAlpha 255 adds no extra fading.
+                blendFunc.BlendOp = Win32.AC_SRC_OVER;
                 blendFunc.SourceConstantAlpha = 255;
-                blendFunc.AlphaFormat = 1;
+                blendFunc.AlphaFormat = Win32.AC_SRC_ALPHA;
 
                 blendFunc.BlendFlags = 0;
 
-                // The last argument, 2, is ULW_ALPHA, so the blend function applies and the colour
+                // With ULW_ALPHA as the last argument the blend function applies and the colour
                 // key 0 is ignored.
                 Win32.UpdateLayeredWindow( //重置窗体样式
                      Handle, //窗体句柄-- 控制要分层显示的窗体的句柄
@@ -155,7 +155,7 @@ namespace PCMainForms
                      ref srcLoc, //分层窗体的坐标
                      0, //图片的颜色键的 COLORREF 值
                      ref blendFunc, //窗体的透明度及的 BLENDFUNCTION 结构
-                     2); //要显示的颜色选项
+                     Win32.ULW_ALPHA); //要显示的颜色选项
             }
             finally
             {
