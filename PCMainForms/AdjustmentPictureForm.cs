@@ -56,7 +56,7 @@ namespace PCMainForms
         private int locate_preX = 0, locate_preY = 0;  //图片左上角坐标
         private int cen_preX = 0, cen_preY = 0;  //矩形中心坐标
         /// <summary>
-        /// Kept within -91..91 by TurnLeft and TurnRight.
+        /// Kept within -89..89 by TurnLeft and TurnRight.
         /// </summary>
         private int angle_turn = 0;   //图片的旋转角度
         /// <summary>
