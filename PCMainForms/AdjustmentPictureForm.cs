@@ -929,7 +929,7 @@ namespace PCMainForms
         /// </summary>
         public string GetAdjustmentRequestXML()
         {
-            string test = @"
+            string requestXml = @"
                                             <stream>
                                             <ClipVersion>{0}</ClipVersion>
                                             <userId>{1}</userId>
@@ -945,7 +945,7 @@ namespace PCMainForms
 						                     ";
 
             string xmlJson;
-            xmlJson = string.Format(test,
+            xmlJson = string.Format(requestXml,
                 "2.0",
                 CombinationParameter.UserId,
                 CombinationParameter.Gender,
