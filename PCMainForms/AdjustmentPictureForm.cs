@@ -944,8 +944,7 @@ namespace PCMainForms
 				                         </stream>
 						                     ";
 
-            string xmlJson;
-            xmlJson = string.Format(requestXml,
+            return string.Format(requestXml,
                 "2.0",
                 CombinationParameter.UserId,
                 CombinationParameter.Gender,
@@ -956,7 +955,6 @@ namespace PCMainForms
                 0,
                 imageBase64.Length,
                 imageBase64);
-            return xmlJson;
         }
         /// <summary>
         /// 根据头像Id获取光秃头像的路径。
