@@ -1957,7 +1957,7 @@ namespace PCMainForms
                 return;
             try
             {
-                angle_turn++;
+                angle_turn += angle_const;
                 locate_nowX = pbHeadPicture.Location.X;
                 locate_nowY = pbHeadPicture.Location.Y;
                 //计算中心点偏移值
@@ -1973,9 +1973,9 @@ namespace PCMainForms
                 cen_preY = cen_nowY;
                 int center_x = 0;
                 int center_y = 0;
-                // angle_turn - 1 is the angle the current image was drawn with, which GetNewCenter
-                // needs to undo.
-                GetNewCenter(angle_turn - 1, scale_turn, ref center_x, ref center_y);
+                // angle_turn - angle_const is the angle the current image was drawn with, which
+                // GetNewCenter needs to undo.
+                GetNewCenter(angle_turn - angle_const, scale_turn, ref center_x, ref center_y);
                 Image newImg = Rotate(scale_turn, center_x, center_y);
                 if (newImg != null)
                 {
@@ -2015,7 +2015,7 @@ namespace PCMainForms
                 return;
             try
             {
-                angle_turn--;
+                angle_turn -= angle_const;
                 locate_nowX = pbHeadPicture.Location.X;
                 locate_nowY = pbHeadPicture.Location.Y;
                 //计算中心点偏移值
@@ -2031,8 +2031,8 @@ namespace PCMainForms
                 cen_preY = cen_nowY;
                 int center_x = 0;
                 int center_y = 0;
-                // angle_turn + 1 is the angle the current image was drawn with.
-                GetNewCenter(angle_turn + 1, scale_turn, ref center_x, ref center_y);
+                // angle_turn + angle_const is the angle the current image was drawn with.
+                GetNewCenter(angle_turn + angle_const, scale_turn, ref center_x, ref center_y);
                 Image newImg = Rotate(scale_turn, center_x, center_y);
                 if (newImg != null)
                 {
