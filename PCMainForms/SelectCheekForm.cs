@@ -1303,18 +1303,18 @@ namespace PCMainForms
         {
             // Margins let the window pass the primary screen by 10 px on the left, top and right.
             // At the bottom it must stay fully on screen.
-            int textBoxToTop = textBoxToFormLeft;
-            int xiaoRenTouToLeft = xiaoRenTouToFormTop;
-            int openBoxToBottom = openBoxToFormRight;
+            int textBoxToLeft = textBoxToFormLeft;
+            int xiaoRenTouToTop = xiaoRenTouToFormTop;
+            int openBoxToRight = openBoxToFormRight;
 
             Screen myScreen = Screen.PrimaryScreen;
             Point newPoint = new Point(0, 0);
             int x = Cursor.Position.X - leftOffset;
             int y = Cursor.Position.Y - topOffset;
 
-            int screenLeft = myScreen.Bounds.Left - textBoxToTop;
-            int screenTop = myScreen.Bounds.Top - xiaoRenTouToLeft;
-            int screenRight = myScreen.Bounds.Right + openBoxToBottom - this.Width;
+            int screenLeft = myScreen.Bounds.Left - textBoxToLeft;
+            int screenTop = myScreen.Bounds.Top - xiaoRenTouToTop;
+            int screenRight = myScreen.Bounds.Right + openBoxToRight - this.Width;
             int screenBottom = myScreen.Bounds.Bottom - this.Height;
 
             // Only the nearer edge is tested. On a 1920 px screen with a 327 px wide window,
