@@ -1185,10 +1185,10 @@ namespace PCMainForms
             get
             {
                 CreateParams createParams = base.CreateParams;
-                // 0x80000 is WS_EX_LAYERED. Without it UpdateLayeredWindow in SetBits fails and
-                // the per-pixel alpha panel is not shown. The form's own painting does not appear
-                // once that call supplies its image.
-                createParams.ExStyle |= 0x80000;
+                // Without WS_EX_LAYERED UpdateLayeredWindow in SetBits fails and the per-pixel
+                // alpha panel is not shown. The form's own painting does not appear once that call
+                // supplies its image.
+                createParams.ExStyle |= Win32.WS_EX_LAYERED;
                 return createParams;
             }
         }

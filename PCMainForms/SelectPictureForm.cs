@@ -677,7 +677,7 @@ namespace PCMainForms
                 CreateParams cp = base.CreateParams;
                 // WS_EX_LAYERED is required by UpdateLayeredWindow in SetBits; without it the
                 // panel image is never drawn on this form.
-                cp.ExStyle |= 0x80000;//WS_EX_LAYERED//窗体要求参数
+                cp.ExStyle |= Win32.WS_EX_LAYERED;//窗体要求参数
                 return cp;
             }
         }
