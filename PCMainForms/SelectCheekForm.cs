@@ -333,7 +333,7 @@ namespace PCMainForms
             finally
             {
                 if (graphics != null)
-                    ((IDisposable)graphics).Dispose();
+                    graphics.Dispose();
             }
             // The photo box keeps showing the copy, as the original is disposed.
             picPhoto.Image = bitmap1;
