@@ -181,8 +181,8 @@ namespace PCMainForms
                 // PageIdx is zero-based and shown one-based, so index 0 of 3 reads "1/3".
                 this.lblPager.Text = (Bll.CheekPagerManager.PageIdx + 1).ToString() + "/" + Bll.CheekPagerManager.PageCount;
                 PageButtonControl();
-                // Slots past the number returned for this page are hidden. With 10 per page and 7
-                // faces, pic_7 to pic_9 go invisible.
+                // Slots past the number returned for this page are hidden. With 15 per page and 7
+                // faces, pic_7 to pic_14 go invisible.
                 for (int i = 0; i < Bll.CheekPagerManager.PageSize - cnt; i++)
                     DisplayAvatar("", "", cnt + i);
                 timer.Stop();
@@ -1022,7 +1022,7 @@ namespace PCMainForms
                 }
 
 
-                // Pages are rounded up. 23 faces at 10 per page give 3 pages, 20 give 2, 0 give 0.
+                // Pages are rounded up. 23 faces at 15 per page give 2 pages, 15 give 1, 0 give 0.
                 // A PageSize of 0 would divide by zero.
                 Bll.CheekPagerManager.PageCount = Bll.CheekPagerManager.PageSumCount % Bll.CheekPagerManager.PageSize == 0 ? Bll.CheekPagerManager.PageSumCount / Bll.CheekPagerManager.PageSize : Bll.CheekPagerManager.PageSumCount / Bll.CheekPagerManager.PageSize + 1;
             }
