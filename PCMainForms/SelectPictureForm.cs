@@ -153,8 +153,7 @@ namespace PCMainForms
                 // placed at y 0. With a width of 1920 and an 800 px wide camera form, x is
                 // (1920-800)/2+65 = 625.
                 int leftValue = (rect.Width - photoGarph.Width) / 2+65;
-                Point pintn = new Point(leftValue, 0);
-                photoGarph.Location = pintn;
+                photoGarph.Location = new Point(leftValue, 0);
 
                 photoGarph.TopMost = true;
                 photoGarph.Show();
