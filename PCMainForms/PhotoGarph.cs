@@ -883,7 +883,7 @@ namespace PCMainForms
             {
                 var param = base.CreateParams;
                 // UpdateLayeredWindow only works on a window that has the WS_EX_LAYERED style.
-                param.ExStyle |= 0x80000; //注册当前窗体为分层窗体
+                param.ExStyle |= Win32.WS_EX_LAYERED; //注册当前窗体为分层窗体
                 return param;
             }
         }
