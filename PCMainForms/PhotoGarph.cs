@@ -301,7 +301,7 @@ namespace PCMainForms
             {
                 if (camerah != IntPtr.Zero)
                 {
-                    IntPtr result = (IntPtr)SaveBmp(camerah, "-1");
+                    IntPtr result = SaveBmp(camerah, "-1");
                     // Image.FromHbitmap builds a GDI+ bitmap from the handle returned by SaveBmp.
                     // That bitmap becomes the preview and the image later passed on by the OK
                     // button.
