@@ -162,7 +162,7 @@ namespace PCMainForms
         /// </summary>
         private void OpenCameraThreadRun()
         {
-            MethodInvoker methodInvokerCallSaveBmp = new MethodInvoker(CloseForm);
+            MethodInvoker methodInvokerCallCloseForm = new MethodInvoker(CloseForm);
             try
             {
                 Common.logManager.AddLog("照相", "进入摄像头线程");
@@ -173,7 +173,7 @@ namespace PCMainForms
                     MessageBox.Show("没有检测到有效地摄像头设备");
                     Common.logManager.AddLog("照相", "没有检测到有效地摄像头设备");
                     paiWanYiZhang = true;
-                    this.BeginInvoke(methodInvokerCallSaveBmp);
+                    this.BeginInvoke(methodInvokerCallCloseForm);
                     return;
                 }
                 Common.logManager.AddLog("照相", "SetCameraID（" + camereID + "）");
@@ -183,7 +183,7 @@ namespace PCMainForms
                     isClose = true;
                     MessageBox.Show("摄像头设备打开失败");
                     Common.logManager.AddLog("照相", "摄像头设备打开失败");
-                    this.BeginInvoke(methodInvokerCallSaveBmp);
+                    this.BeginInvoke(methodInvokerCallCloseForm);
                     return;
                 }
                 Thread.Sleep(200);
@@ -212,7 +212,7 @@ namespace PCMainForms
                         Common.logManager.AddLog("照相", "摄像头已拔出");
                         MessageBox.Show("摄像头已拔出");
                         paiWanYiZhang = true;
-                        this.BeginInvoke(methodInvokerCallSaveBmp);
+                        this.BeginInvoke(methodInvokerCallCloseForm);
                         return;
                     }
                 }
@@ -224,7 +224,7 @@ namespace PCMainForms
                 Console.WriteLine(e.Message);
                 MessageBox.Show("拍照出现错误!请关闭后重试!");
                 isClose = true;
-                this.BeginInvoke(methodInvokerCallSaveBmp);
+                this.BeginInvoke(methodInvokerCallCloseForm);
             }
         }
         #endregion 线程开启
