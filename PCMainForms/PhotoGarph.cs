@@ -916,8 +916,8 @@ namespace PCMainForms
                 oldBits = Win32.SelectObject(memDc, hBitmap);
 
                 blendFunc.BlendOp = Win32.AC_SRC_OVER;
-                // A constant alpha of 255 adds no extra fade, so only the per-pixel alpha from
-                // ULW_ALPHA applies.
+                // A constant alpha of 255 adds no extra fade, so only the per-pixel alpha
+                // (AC_SRC_ALPHA) applies.
                 blendFunc.SourceConstantAlpha = 255;
                 blendFunc.AlphaFormat = Win32.AC_SRC_ALPHA;
                 blendFunc.BlendFlags = 0;
