@@ -963,13 +963,13 @@ namespace PCMainForms
                 // Lays the boxes out four per row, one pixel apart, on a 39 x 41 pitch. Example: i
                 // = 5 is row 1, column 1, giving locX = 6 + 38 + 1 = 45 and locY = 8 + 40 + 1 =
                 // 49.
-                int y = i;
-                int x = i/4;                          
-                y = i % 4 == 0 ? 0 : i % 4;
-                int locX = 6 + y * 38;
-                if (y != 0) locX = locX + y;
-                int locY = 8 + 40 * x;
-                if (x > 0) locY = locY + x;
+                int col = i;
+                int row = i/4;                          
+                col = i % 4 == 0 ? 0 : i % 4;
+                int locX = 6 + col * 38;
+                if (col != 0) locX = locX + col;
+                int locY = 8 + 40 * row;
+                if (row > 0) locY = locY + row;
                 pic.Location = new Point(locX, locY);
                 this.pnlList.Controls.Add(pic);
             }
