@@ -894,9 +894,9 @@ namespace PCMainForms
             }
             // Pads the rest of the eight slots with filler, e.g. count 5 fills boxes 5, 6 and 7.
             // The offline and empty-reply returns above skip this padding.
-            if (count < 8)
+            if (count < AvatarPagerManager.PageSize)
             {
-                for (int j = 0; j < 8 - count; j++)
+                for (int j = 0; j < AvatarPagerManager.PageSize - count; j++)
                     DisplayAvatar("null", "nullImg", count + j);
             }
         }
