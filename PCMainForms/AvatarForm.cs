@@ -211,8 +211,8 @@ namespace PCMainForms
             try
             {
                 // Flash counts as installed only if SafeVersions lists a value named "10.0" or
-                // "11.0". A missing key makes a later call throw, and the catch shows the same
-                // download prompt.
+                // "11.0". A missing Software key makes the next call throw, and the catch shows the
+                // same download prompt.
                 RegistryKey software = Registry.LocalMachine.OpenSubKey("Software");
                 bool flag = false;
                 RegistryKey macromedia = software.OpenSubKey("Macromedia");
