@@ -543,7 +543,7 @@ namespace PCMainForms
                 // without it the skin is not drawn.
                 CreateParams cparams = base.CreateParams;
                 // 扩展样式参考 http://msdn.microsoft.com/en-us/library/windows/desktop/ff700543(v=vs.85).aspx
-                cparams.ExStyle |= 0x00080000;
+                cparams.ExStyle |= Win32.WS_EX_LAYERED;
                 return cparams;
             }
         }

@@ -456,7 +456,7 @@ namespace PCMainForms
                 // UpdateLayeredWindow in SetBits works only on windows with this style. With it
                 // set, the form's pixels come from the bitmap passed to SetBits, not from normal
                 // painting.
-                cp.ExStyle |= 0x80000;//WS_EX_LAYERED 
+                cp.ExStyle |= Win32.WS_EX_LAYERED;
                 return cp;
             }
         }

@@ -290,9 +290,8 @@ namespace PCMainForms
             get
             {
                 CreateParams _with1 = base.CreateParams;
-                // 0x80000 is WS_EX_LAYERED, which UpdateLayeredWindow in SetBits needs; without it
-                // nothing is drawn.
-                _with1.ExStyle |= 0x80000;
+                // UpdateLayeredWindow in SetBits needs WS_EX_LAYERED; without it nothing is drawn.
+                _with1.ExStyle |= Win32.WS_EX_LAYERED;
                 return _with1;
             }
         }
