@@ -289,10 +289,10 @@ namespace PCMainForms
         {
             get
             {
-                CreateParams _with1 = base.CreateParams;
+                CreateParams cp = base.CreateParams;
                 // UpdateLayeredWindow in SetBits needs WS_EX_LAYERED; without it nothing is drawn.
-                _with1.ExStyle |= Win32.WS_EX_LAYERED;
-                return _with1;
+                cp.ExStyle |= Win32.WS_EX_LAYERED;
+                return cp;
             }
         }
         public void SetBits(Bitmap bitmap)
