@@ -358,11 +358,6 @@ namespace PCMainForms
         /// </summary>
         private void GetNewLocation() //根据鼠标，得到窗体应该出现的位置
         {
-            // These locals shadow the fields of the same names.
-            int textBoxToFormLeft = this.textBoxToFormLeft;
-            int xiaoRenTouToFormTop = this.xiaoRenTouToFormTop;
-            int openBoxToFormRight = this.openBoxToFormRight;
-
             // The drag is clamped to the primary screen's bounds. The form may stick out 395 px on
             // the left, 155 px on the top and 95 px on the right, but not below the bottom.
             Screen myscreen = Screen.PrimaryScreen;
