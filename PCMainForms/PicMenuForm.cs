@@ -20,8 +20,8 @@ namespace PCMainForms
     {
         private System.Windows.Forms.WebBrowser wbSend;
         public System.Windows.Forms.Form controlForm;
-        private Image ab;
-        private string ac;
+        private Image _pic;
+        private string _picWebUrl;
         private IContainer components = null;
         private Image menuBackImage = Resources.菜单背景;
         private Image itemSelectedImage = Resources.菜单按钮over;
@@ -80,11 +80,11 @@ namespace PCMainForms
         {
             get
             {
-                return this.ab;
+                return this._pic;
             }
             set
             {
-                this.ab = value;
+                this._pic = value;
             }
         }
 
@@ -92,11 +92,11 @@ namespace PCMainForms
         {
             get
             {
-                return this.ac;
+                return this._picWebUrl;
             }
             set
             {
-                this.ac = value;
+                this._picWebUrl = value;
             }
         }
 
