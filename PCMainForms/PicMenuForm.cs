@@ -284,9 +284,7 @@ namespace PCMainForms
 
         private void lblMSN_MouseClick(object sender, MouseEventArgs e)
         {
-            MouseEventArgs args = e;
-
-            if (args.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left)
             {
                 // Offline only shows the warning. Online, the prompt appears only while isShowMSN
                 // is true, which the page clears through MyMSNMessageBox.
@@ -315,9 +313,7 @@ namespace PCMainForms
 
         private void lblOpenQQ_MouseClick(object sender, MouseEventArgs e)
         {
-            MouseEventArgs args = e;
-
-            if (args.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left)
             {
                 if (Program.isNetwork)
                 {
