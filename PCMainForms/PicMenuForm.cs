@@ -463,8 +463,8 @@ namespace PCMainForms
 
         private void lblGuanWang_MouseClick(object sender, MouseEventArgs e)
         {
-            // Only the right button is ignored; left and middle both act. Unlike the other share
-            // items, offline ends after the warning without scheduling anything.
+            // Only the right button is ignored; left and middle both act. Offline ends after the
+            // warning without scheduling anything.
             if (e.Button == MouseButtons.Right) return;
             if (!Program.isNetwork)
             {
