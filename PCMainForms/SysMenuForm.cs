@@ -33,7 +33,7 @@ namespace PCMainForms
             InitializeComponent();
         }
 
-        private void PicMenuForm_Load(object sender, EventArgs e)
+        private void SysMenuForm_Load(object sender, EventArgs e)
         {
             LoadMenuLabel();
         }
@@ -562,7 +562,7 @@ namespace PCMainForms
         {
             SuspendLayout();
             // 
-            // PicMenuForm
+            // SysMenuForm
             // 
             AutoScaleDimensions = new SizeF(6F, 12F);
             AutoScaleMode = AutoScaleMode.Font;
@@ -573,7 +573,7 @@ namespace PCMainForms
             ShowInTaskbar = false;
             Text = "PicMenuForm";
             TopMost = true;
-            Load += new EventHandler(PicMenuForm_Load);
+            Load += new EventHandler(SysMenuForm_Load);
             MouseLeave += new EventHandler(SysMenuForm_MouseLeave);
             ResumeLayout(false);
         }
