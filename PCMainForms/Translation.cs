@@ -12,14 +12,14 @@ namespace PCMainForms
             byte[] CodePass;
             lock (managed) CodePass = managed.ComputeHash(code.GetBytes(Content));
 
-            StringBuilder I = new StringBuilder();
+            StringBuilder result = new StringBuilder();
             // Each hash byte is appended as an unpadded decimal with no separator, so output
             // length varies: bytes 1 and 23 give "123".
             for (int i = 0; i < CodePass.Length; i++)
             {
-                I.Append(CodePass[i]);
+                result.Append(CodePass[i]);
             }
-            return I.ToString();
+            return result.ToString();
         }
     }
 }
