@@ -105,7 +105,7 @@ namespace Bll
             RegistryKey aKey = null;
             try
             {
-                aKey = aKey = parentKey.OpenSubKey(key, canWrite);
+                aKey = parentKey.OpenSubKey(key, canWrite);
                 if (aKey == null)
                 {
                     parentKey.CreateSubKey(key).Close();
