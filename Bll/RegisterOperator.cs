@@ -9,45 +9,45 @@ namespace Bll
         public static void getRegister()
         {
             RegistryKey rk = Registry.CurrentUser;
-            RegistryKey xrKey = rk.OpenSubKey("Software", true);
+            RegistryKey softwareKey = rk.OpenSubKey("Software", true);
             // Under HKCU\Software, the XRS key is opened for writing and created on first use.
-            RegistryKey aa = openKey(xrKey, "XRS", true);
+            RegistryKey xrsKey = openKey(softwareKey, "XRS", true);
 
             // Any value that is absent reads as null, so callers have to handle null for every
             // string setting.
-            Register.Version = aa.GetValue("Version") != null ? aa.GetValue("Version").ToString() : null;
-            Register.LoginTime = aa.GetValue("LoginTime") != null ? aa.GetValue("LoginTime").ToString() : null;
-            Register.LogoutTime = aa.GetValue("LogoutTime") != null ? aa.GetValue("LogoutTime").ToString() : null;
+            Register.Version = xrsKey.GetValue("Version") != null ? xrsKey.GetValue("Version").ToString() : null;
+            Register.LoginTime = xrsKey.GetValue("LoginTime") != null ? xrsKey.GetValue("LoginTime").ToString() : null;
+            Register.LogoutTime = xrsKey.GetValue("LogoutTime") != null ? xrsKey.GetValue("LogoutTime").ToString() : null;
 
-            Register.SelectedHead = aa.GetValue("SelectedHead") != null ? aa.GetValue("SelectedHead").ToString() : null;
-            Register.SelectedHeadGender = aa.GetValue("SelectedHeadGender") != null ? aa.GetValue("SelectedHeadGender").ToString() : null;
+            Register.SelectedHead = xrsKey.GetValue("SelectedHead") != null ? xrsKey.GetValue("SelectedHead").ToString() : null;
+            Register.SelectedHeadGender = xrsKey.GetValue("SelectedHeadGender") != null ? xrsKey.GetValue("SelectedHeadGender").ToString() : null;
 
             // The coordinates are cast straight to int. This relies on setRegister having stored
             // them as boxed ints, which the registry keeps as DWORD values. A missing value reads
             // as 0.
-            Register.Coordinate_x = aa.GetValue("Coordinate_x") != null ? (int)aa.GetValue("Coordinate_x") : 0;
-            Register.Coordinate_y = aa.GetValue("Coordinate_y") != null ? (int)aa.GetValue("Coordinate_y") : 0;
+            Register.Coordinate_x = xrsKey.GetValue("Coordinate_x") != null ? (int)xrsKey.GetValue("Coordinate_x") : 0;
+            Register.Coordinate_y = xrsKey.GetValue("Coordinate_y") != null ? (int)xrsKey.GetValue("Coordinate_y") : 0;
 
-            Register.SaidTime = aa.GetValue("SaidTime") != null ? aa.GetValue("SaidTime").ToString() : null;
-            Register.IsOpenTutorial = aa.GetValue("IsOpenTutorial") != null ? aa.GetValue("IsOpenTutorial").ToString() : null;
+            Register.SaidTime = xrsKey.GetValue("SaidTime") != null ? xrsKey.GetValue("SaidTime").ToString() : null;
+            Register.IsOpenTutorial = xrsKey.GetValue("IsOpenTutorial") != null ? xrsKey.GetValue("IsOpenTutorial").ToString() : null;
 
-            Register.LastMessage = aa.GetValue("LastMessage") != null ? aa.GetValue("LastMessage").ToString() : null;
-            Register.IsSendPromptMsn = aa.GetValue("IsSendPromptMsn") != null ? aa.GetValue("IsSendPromptMsn").ToString() : null;
-            Register.IsSendPromptQQ = aa.GetValue("IsSendPromptQQ") != null ? aa.GetValue("IsSendPromptQQ").ToString() : null;
+            Register.LastMessage = xrsKey.GetValue("LastMessage") != null ? xrsKey.GetValue("LastMessage").ToString() : null;
+            Register.IsSendPromptMsn = xrsKey.GetValue("IsSendPromptMsn") != null ? xrsKey.GetValue("IsSendPromptMsn").ToString() : null;
+            Register.IsSendPromptQQ = xrsKey.GetValue("IsSendPromptQQ") != null ? xrsKey.GetValue("IsSendPromptQQ").ToString() : null;
 
-            Register.IsAvaterMessForm = aa.GetValue("IsAvaterMessForm") != null ? aa.GetValue("IsAvaterMessForm").ToString() : null;
-            Register.IsCopyImgMessForm = aa.GetValue("IsCopyImgMessForm") != null ? aa.GetValue("IsCopyImgMessForm").ToString() : null;
-            Register.IsCheekMessForm = aa.GetValue("IsCheekMessForm") != null ? aa.GetValue("IsCheekMessForm").ToString() : null;
-            Register.IsHairMessForm = aa.GetValue("IsHairMessForm") != null ? aa.GetValue("IsHairMessForm").ToString() : null;
+            Register.IsAvaterMessForm = xrsKey.GetValue("IsAvaterMessForm") != null ? xrsKey.GetValue("IsAvaterMessForm").ToString() : null;
+            Register.IsCopyImgMessForm = xrsKey.GetValue("IsCopyImgMessForm") != null ? xrsKey.GetValue("IsCopyImgMessForm").ToString() : null;
+            Register.IsCheekMessForm = xrsKey.GetValue("IsCheekMessForm") != null ? xrsKey.GetValue("IsCheekMessForm").ToString() : null;
+            Register.IsHairMessForm = xrsKey.GetValue("IsHairMessForm") != null ? xrsKey.GetValue("IsHairMessForm").ToString() : null;
             // The value name is "currentUserID" in lower camel case. Reads and writes must use
             // exactly this spelling.
-            Register.CurrentUserID = aa.GetValue("currentUserID") != null ? aa.GetValue("currentUserID").ToString() : null;
+            Register.CurrentUserID = xrsKey.GetValue("currentUserID") != null ? xrsKey.GetValue("currentUserID").ToString() : null;
 
             // Keys are closed child first, then the parent, then HKCU.
-            aa.Close();
-            aa = null;
-            xrKey.Close();
-            xrKey = null;
+            xrsKey.Close();
+            xrsKey = null;
+            softwareKey.Close();
+            softwareKey = null;
             rk.Close();
             rk = null;
         }
@@ -59,38 +59,38 @@ namespace Bll
         public static void setRegister()
         {
             RegistryKey rk = Registry.CurrentUser;
-            RegistryKey xrKey = rk.OpenSubKey("Software", true);
-            RegistryKey aa = openKey(xrKey, "XRS", true);
+            RegistryKey softwareKey = rk.OpenSubKey("Software", true);
+            RegistryKey xrsKey = openKey(softwareKey, "XRS", true);
 
-            setValue(aa, "Version", Register.Version);
-            setValue(aa, "LoginTime", Register.LoginTime);
-            setValue(aa, "LogoutTime", Register.LogoutTime);
+            setValue(xrsKey, "Version", Register.Version);
+            setValue(xrsKey, "LoginTime", Register.LoginTime);
+            setValue(xrsKey, "LogoutTime", Register.LogoutTime);
 
-            setValue(aa, "SelectedHead", Register.SelectedHead);
-            setValue(aa, "SelectedHeadGender", Register.SelectedHeadGender);
+            setValue(xrsKey, "SelectedHead", Register.SelectedHead);
+            setValue(xrsKey, "SelectedHeadGender", Register.SelectedHeadGender);
 
             // The coordinates are passed as int, so they are written as DWORD. This is what the
             // (int) cast in getRegister expects.
-            setValue(aa, "Coordinate_x", Register.Coordinate_x);
-            setValue(aa, "Coordinate_y", Register.Coordinate_y);
+            setValue(xrsKey, "Coordinate_x", Register.Coordinate_x);
+            setValue(xrsKey, "Coordinate_y", Register.Coordinate_y);
 
-            setValue(aa, "SaidTime", Register.SaidTime);
-            setValue(aa, "IsOpenTutorial", Register.IsOpenTutorial);
+            setValue(xrsKey, "SaidTime", Register.SaidTime);
+            setValue(xrsKey, "IsOpenTutorial", Register.IsOpenTutorial);
 
-            setValue(aa, "LastMessage", Register.LastMessage);
-            setValue(aa, "IsSendPromptQQ", Register.IsSendPromptQQ);
-            setValue(aa, "IsSendPromptMsn", Register.IsSendPromptMsn);
+            setValue(xrsKey, "LastMessage", Register.LastMessage);
+            setValue(xrsKey, "IsSendPromptQQ", Register.IsSendPromptQQ);
+            setValue(xrsKey, "IsSendPromptMsn", Register.IsSendPromptMsn);
 
-            setValue(aa, "IsAvaterMessForm", Register.IsAvaterMessForm);
-            setValue(aa, "IsCopyImgMessForm", Register.IsCopyImgMessForm);
-            setValue(aa, "IsCheekMessForm", Register.IsCheekMessForm);
+            setValue(xrsKey, "IsAvaterMessForm", Register.IsAvaterMessForm);
+            setValue(xrsKey, "IsCopyImgMessForm", Register.IsCopyImgMessForm);
+            setValue(xrsKey, "IsCheekMessForm", Register.IsCheekMessForm);
 
-            setValue(aa, "IsHairMessForm", Register.IsHairMessForm);
-            setValue(aa, "currentUserID", Register.CurrentUserID);
-            aa.Close();
-            aa = null;
-            xrKey.Close();
-            xrKey = null;
+            setValue(xrsKey, "IsHairMessForm", Register.IsHairMessForm);
+            setValue(xrsKey, "currentUserID", Register.CurrentUserID);
+            xrsKey.Close();
+            xrsKey = null;
+            softwareKey.Close();
+            softwareKey = null;
             rk.Close();
             rk = null;
         }
