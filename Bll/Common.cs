@@ -37,8 +37,7 @@ namespace Bll
                 oMail.Priority = MailPriority.Normal;
                 oMail.Subject = subject;
                 oMail.BodyEncoding = encoding;
-                string MailBody = content;
-                oMail.Body = MailBody;
+                oMail.Body = content;
 
                 using (oMail)
                 using (SmtpClient smtp = new SmtpClient(MailServer))
@@ -274,8 +273,7 @@ namespace Bll
                 po.DontFragment = true;
                 string data = "";
                 buff = System.Text.Encoding.UTF8.GetBytes(data);
-                int timeOut = timeout;
-                pr = ping.Send(ip, timeOut, buff, po);
+                pr = ping.Send(ip, timeout, buff, po);
                 if (pr.Status.ToString() == "Success")
                 {
                     result = true;
