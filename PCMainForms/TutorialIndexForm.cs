@@ -35,7 +35,7 @@ namespace PCMainForms
         private int xiaoRenTouToFormTop = 155;
         private int openBoxToFormRight = 95;
 
-        private Image _fullImage;
+        private Image fullImage;
         int frameCount = 0;                              // 图片帧数
         int frame = 0;                                   // 当前帧（索引）
         int frameWidth = 0;                              // 帧宽度
@@ -490,8 +490,8 @@ namespace PCMainForms
         }
         private Image FullImage
         {
-            get { return _fullImage; }
-            set { _fullImage = value; }
+            get { return fullImage; }
+            set { fullImage = value; }
         }
         private void TutorialIndexForm_FormClosing(object sender, FormClosingEventArgs e)
         {
