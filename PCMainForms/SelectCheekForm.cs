@@ -161,13 +161,13 @@ namespace PCMainForms
             parentWidht = this.pnlLeft.Width;
             parentHeight = this.pnlLeft.Height;
             //头的上线
-            topBoundary = parentTop - (int)(0.6666666666666667 * this.picPhoto.Height);
+            topBoundary = parentTop - (int)(2.0 / 3 * this.picPhoto.Height);
             //左线
-            leftBoundary = parentLeft - (int)(0.6666666666666667 * this.picPhoto.Width);
+            leftBoundary = parentLeft - (int)(2.0 / 3 * this.picPhoto.Width);
             //右线
-            rightBoundary = parentLeft + parentWidht - (int)(0.3333333333333333 * this.picPhoto.Width);
+            rightBoundary = parentLeft + parentWidht - (int)(1.0 / 3 * this.picPhoto.Width);
             //脚部下线 
-            bottomBoundary = parentTop + parentHeight - (int)(0.3333333333333333 * this.picPhoto.Height);
+            bottomBoundary = parentTop + parentHeight - (int)(1.0 / 3 * this.picPhoto.Height);
             timer = new Timer();
             timer.Interval = 100;
             timer.Tick += new EventHandler(timer_Tick);
@@ -1303,18 +1303,14 @@ namespace PCMainForms
         {
             // Margins let the window pass the primary screen by 10 px on the left, top and right.
             // At the bottom it must stay fully on screen.
-            int textBoxToLeft = textBoxToFormLeft;
-            int xiaoRenTouToTop = xiaoRenTouToFormTop;
-            int openBoxToRight = openBoxToFormRight;
-
             Screen myScreen = Screen.PrimaryScreen;
             Point newPoint = new Point(0, 0);
             int x = Cursor.Position.X - leftOffset;
             int y = Cursor.Position.Y - topOffset;
 
-            int screenLeft = myScreen.Bounds.Left - textBoxToLeft;
-            int screenTop = myScreen.Bounds.Top - xiaoRenTouToTop;
-            int screenRight = myScreen.Bounds.Right + openBoxToRight - this.Width;
+            int screenLeft = myScreen.Bounds.Left - textBoxToFormLeft;
+            int screenTop = myScreen.Bounds.Top - xiaoRenTouToFormTop;
+            int screenRight = myScreen.Bounds.Right + openBoxToFormRight - this.Width;
             int screenBottom = myScreen.Bounds.Bottom - this.Height;
 
             // Only the nearer edge is tested. On a 1920 px screen with a 327 px wide window,
