@@ -1738,11 +1738,10 @@ namespace PCMainForms
             if (networkCheckIndex < 2) networkCheckIndex++;
             else networkCheckIndex = 0;
             networkCheckResults[networkCheckIndex] = Common.CheckNetwork(WebServiceUrl.PingIP);
-            // This equals networkCheckResults[0] || networkCheckResults[1] || networkCheckResults[2].
             // One success among the last three checks keeps Program.isNetwork true, so it turns
             // false only after three failures in a row, about 9 s. Results true, false, false still
             // count as online until the true slot is overwritten.
-            Program.isNetwork = (networkCheckResults[0] || networkCheckResults[1]) ? true : networkCheckResults[2];
+            Program.isNetwork = networkCheckResults[0] || networkCheckResults[1] || networkCheckResults[2];
         }
         /// <summary>
         /// 停止Timers
